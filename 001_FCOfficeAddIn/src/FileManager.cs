@@ -1,0 +1,300 @@
+using ZENLANIX.Office.Common;
+using ZENLANIX.Office.Common.EventArguments;
+using Microsoft.Office.Core;
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using Excel = Microsoft.Office.Interop.Excel;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using Word = Microsoft.Office.Interop.Word;
+
+namespace FC_Office_AddIn
+{
+    /// <summary>
+    /// Opens files chosen from the cloud store in the running Office application and uploads the
+    /// active file back. Which application that is comes from Constants.ApplicationType, read once
+    /// when the object is built.
+    /// </summary>
+    internal class FileManager
+    {
+        private FrmFileFolderChooser m_filefolderChooser;
+        private ApplicationType m_applicationType;
+
+        public FileManager()
+        {
+            this.m_applicationType = Constants.ApplicationType;
+            // One chooser is built and reused for every OpenFile call. Its SelectFile event drives
+            // the download handling.
+            this.m_filefolderChooser = new FrmFileFolderChooser();
+            this.m_filefolderChooser.SelectFile += new SelectFileEventHandler(this.FilefolderChooser_SelectFile);
+        }
+
+        /// <summary>
+        /// Yields the lower-case names stored as the file type in FileDetail records, or "unknown".
+        /// </summary>
+        public string ApplicationTypeAsString
+        {
+            get
+            {
+                if (this.m_applicationType == ApplicationType.WORD)
+                    return "word";
+                if (this.m_applicationType == ApplicationType.EXCEL)
+                    return "excel";
+                if (this.m_applicationType == ApplicationType.POWERPOINT)
+                    return "powerpoint";
+                return "unknown";
+            }
+        }
+
+        private void FilefolderChooser_SelectFile(object sender, FileFolderEventArgs args)
+        {
+            try
+            {
+                FileInfo fileInfo = new FileInfo(args.LocalPath);
+                fileInfo.Refresh();
+                // A length different from the size the server reported means the download is
+                // incomplete. The file is then neither recorded nor opened.
+                if ((long)args.Size != fileInfo.Length)
+                {
+                    Logger.LogError(string.Format("Download File Failed {0}. Size mis-match.", (object)args.RemotePath));
+                    int num = (int)MessageBox.Show("Download File Failed.");
+                }
+                else
+                {
+                    FileData fileData;
+                    if (this.m_applicationType == ApplicationType.EXCEL)
+                    {
+                        FileDetail fileDetail = new FileDetail(args.LocalPath, args.RemotePath, args.FileName, "excel", DateTime.Now, args.Locked);
+                        // The record is saved before the file opens, so SaveFile can map the local
+                        // path back to its remote path and lock state.
+                        fileData = new FileData();
+                        fileData.upsertFile(fileDetail);
+                        AddinModule.CurrentInstance.ExcelApp.Workbooks.Open(args.LocalPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+                    }
+                    else if (this.m_applicationType == ApplicationType.WORD)
+                    {
+                        FileDetail fileDetail = new FileDetail(args.LocalPath, args.RemotePath, args.FileName, "word", DateTime.Now, args.Locked);
+                        fileData = new FileData();
+                        fileData.upsertFile(fileDetail);
+                        Microsoft.Office.Interop.Word.Documents documents = AddinModule.CurrentInstance.WordApp.Documents;
+                        // Word's Open takes ref object parameters, so every argument, including
+                        // the missing ones, needs its own variable.
+                        object args1 = (object)args.LocalPath;
+                        object obj1 = Type.Missing;
+                        object obj2 = Type.Missing;
+                        object obj3 = Type.Missing;
+                        object obj4 = Type.Missing;
+                        object obj5 = Type.Missing;
+                        object obj6 = Type.Missing;
+                        object obj7 = Type.Missing;
+                        object obj8 = Type.Missing;
+                        object obj9 = Type.Missing;
+                        object obj10 = Type.Missing;
+                        object obj11 = Type.Missing;
+                        object obj12 = Type.Missing;
+                        documents.Open(ref args1, ref obj1, ref obj2, ref obj3, ref obj4, ref obj5, ref obj6, ref obj7, ref obj8, ref obj9, ref obj10, ref obj11, ref obj12);
+                    }
+                    else
+                    {
+                        // With any other application type, nothing is recorded or opened.
+                        if (this.m_applicationType != ApplicationType.POWERPOINT)
+                            return;
+                        FileDetail fileDetail = new FileDetail(args.LocalPath, args.RemotePath, args.FileName, "powerpoint", DateTime.Now, args.Locked);
+                        fileData = new FileData();
+                        fileData.upsertFile(fileDetail);
+                        // Opens as editable (ReadOnly false), not as untitled, and in a window
+                        // (WithWindow true).
+                        AddinModule.CurrentInstance.PowerPointApp.Presentations.Open(args.LocalPath, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoTrue);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError("FileFolderChooser_SelectFile " + ex.Message);
+            }
+        }
+
+        public void OpenFile()
+        {
+            if (!this.IsAuthenticated())
+                return;
+            // An empty path starts browsing at the root of the cloud store.
+            this.m_filefolderChooser.ShareFromFileCloud("");
+            this.m_filefolderChooser.Show();
+        }
+
+        /// <summary>
+        /// The lock reply is split on ':'. A first field starting with "0" means unlocked.
+        /// Otherwise fields 1 and 2 are expected, and the file counts as locked only when another
+        /// user holds it.
+        /// </summary>
+        private bool IsLocked(string remoteFilePath)
+        {
+            string[] strArray = HttpManager.FileLockInfo(remoteFilePath).Split(':');
+            if (strArray[0].StartsWith("0"))
+                return false;
+            string username = StringCipher.Decrypt(Utility.ReadSettings().Username);
+            string lockedBy = strArray[1];
+            string lockedAt = strArray[2];
+            return username != lockedBy;
+        }
+
+        public void SaveFile(bool newRemotePath)
+        {
+            try
+            {
+                if (!this.IsAuthenticated())
+                    return;
+                // Stays empty for an unknown application type, which leads to the "Cannot Save"
+                // message.
+                string str1 = "";
+                if (this.m_applicationType == ApplicationType.EXCEL)
+                    str1 = ((Excel._Workbook)AddinModule.CurrentInstance.ExcelApp.ActiveWorkbook).FullName;
+                else if (this.m_applicationType == ApplicationType.WORD)
+                    str1 = ((Word._Document)AddinModule.CurrentInstance.WordApp.ActiveDocument).FullName;
+                else if (this.m_applicationType == ApplicationType.POWERPOINT)
+                    str1 = ((PowerPoint._Presentation)AddinModule.CurrentInstance.PowerPointApp.ActivePresentation).FullName;
+                string destRemotePath = "";
+                bool flag = false;
+                // For Save As, destRemotePath stays empty, so the folder chooser below asks for a
+                // destination.
+                if (!newRemotePath)
+                {
+                    // Finds the upload target by the document's local full path, which matches the
+                    // LocalPath recorded when the file was downloaded.
+                    destRemotePath = new FileData().GetFileDetail(str1).RemotePath;
+                    // The lock check runs before the empty-path fallback below. A file with no
+                    // stored record is therefore checked using its empty remote path.
+                    flag = this.IsLocked(destRemotePath);
+                    if (destRemotePath == "")
+                        destRemotePath = StringCipher.Decrypt(Utility.ReadSettings().UploadPath);
+                }
+                if (flag)
+                {
+                    int num = (int)MessageBox.Show("File is locked for editing and cannot be saved. Upload Cancelled. Please use Save As to save the file with a different name or location in FileCloud");
+                }
+                else if (str1 != "")
+                {
+                    if (destRemotePath != "")
+                    {
+                        FrmProgressUploadAndShare andShare = new FrmProgressUploadAndShare();
+                        // flag is always false on this branch, because locked files were turned
+                        // away above.
+                        andShare.UploadAndShare(destRemotePath, str1, flag);
+                        andShare.Show();
+                    }
+                    else
+                    {
+                        FrmFolderChooser frmFolderChooser = new FrmFolderChooser();
+                        frmFolderChooser.LocalFilePath = str1;
+                        frmFolderChooser.BrowseFolders("");
+                        frmFolderChooser.Show();
+                        // Restored, activated and set topmost so the chooser appears in front of
+                        // the Office window.
+                        frmFolderChooser.WindowState = FormWindowState.Normal;
+                        frmFolderChooser.Activate();
+                        frmFolderChooser.TopMost = true;
+                    }
+                }
+                else
+                {
+                    int num = (int)MessageBox.Show("Cannot Save to Local Path. Upload Cancelled.");
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError(ex.Message);
+            }
+        }
+
+        private bool IsAuthenticated()
+        {
+            bool flag1 = false;
+            Settings settings = Utility.ReadSettings();
+            // Starts true so that incomplete settings skip the network message. With flag1 still
+            // false, the settings form is shown instead and the method returns false.
+            bool flag2 = true;
+            if (settings.Username != "" && settings.Password != "" && settings.Domain != "" && settings.CookieString != "")
+            {
+                flag2 = false;
+                HttpManager.STATICURL = settings.Domain;
+                HttpManager.TONIDOCOOKIECOLLECTION = HttpManager.parseHeader(StringCipher.Decrypt(settings.CookieString));
+                string baseURL = HttpManager.STATICURL + "/core/getauthenticationinfo";
+                HttpPostCaller httpPostCaller = new HttpPostCaller(HttpManager.HttpPost);
+                string response;
+                // BeginInvoke followed at once by EndInvoke blocks until the post finishes, so
+                // this call is synchronous. flag2 holds the post's result, and false here leads to
+                // the network failure message.
+                flag2 = httpPostCaller.EndInvoke(out response, httpPostCaller.BeginInvoke(baseURL, new NameValueCollection(), out response, (AsyncCallback)null, (object)null));
+                DataSet data = new DataSet();
+                if (Utility.XMLtoDataSet(response, ref data))
+                {
+                    string str1 = data.Tables["info"].Rows[0]["authenticated"].ToString();
+                    string str2 = data.Tables["info"].Rows[0]["profile"].ToString();
+                    if (str1 == "1")
+                        flag1 = true;
+                }
+            }
+            // rmcCheck runs whenever the request was made or the settings were incomplete. An
+            // admin block or wipe therefore still applies even when login failed.
+            if (flag2)
+            {
+                if (!flag1)
+                {
+                    FrmSettingsNew getInstance = FrmSettingsNew.getInstance;
+                    getInstance.EnableUISettings();
+                    getInstance.Show();
+                }
+                if (!this.rmcCheck())
+                {
+                    Logger.LogDebug("RMC Client : Check failed");
+                    return false;
+                }
+                return flag1;
+            }
+            int num = (int)MessageBox.Show("Network Connection Failed. Please use settings to Re-login.");
+            return flag1;
+        }
+
+        /// <summary>
+        /// Applies the admin's remote commands for the stored user. It returns false if there is no
+        /// stored username, the device is blocked, or a wipe was carried out.
+        /// </summary>
+        private bool rmcCheck()
+        {
+            Settings settings = Utility.ReadSettings();
+            if (settings.Username != "")
+            {
+                RmcClient rmcClient = new RmcClient(StringCipher.Decrypt(settings.Username), Constants.RmcClientID);
+                if (rmcClient.DisplayMessage != "")
+                {
+                    Logger.LogDebug("RMC Message " + rmcClient.DisplayMessage);
+                    int num = (int)MessageBox.Show(rmcClient.DisplayMessage, "Remote Client Message from Admin");
+                }
+                if (rmcClient.IsBlocked)
+                {
+                    // Logout comes before the settings are deleted, since deleting them removes
+                    // the stored credentials.
+                    FrmSettingsNew.getInstance.Logout();
+                    Logger.LogDebug("RMC Command: Deviced blocked message issued on the client");
+                    Utility.DeleteSettings();
+                    return false;
+                }
+                if (rmcClient.RemoteWipe)
+                {
+                    FrmSettingsNew.getInstance.Logout();
+                    Logger.LogDebug("RMC Command: Remote Wipe issued on the client");
+                    // The wipe targets the application's own folder, and the settings are deleted
+                    // afterwards.
+                    rmcClient.processRemoteWipe(Utility.APPFOLDERNAME);
+                    Utility.DeleteSettings();
+                    return false;
+                }
+                return true;
+            }
+            return false;
+        }
+    }
+}

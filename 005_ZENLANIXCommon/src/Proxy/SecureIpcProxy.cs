@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using ZENLANIX.Common.Business;
+
+namespace ZENLANIX.Common.Proxy
+{
+    public class SecureIpcProxy
+    {
+        public static bool SecureIpcPost(String url, out string result)
+        {
+            try
+            {
+                var uri = new Uri(url);
+                var webRequest = (HttpWebRequest)WebRequest.Create(url);
+                // accept untrusted certificates only from the local host
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                webRequest.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
+                    (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || uri.IsLoopback; }
+                );
+                var username1 = "<IPC_USERNAME>";
+                var password1 = "<IPC_PASSWORD>";
+                var credentials = username1 + @":" + password1;
+                credentials = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(credentials));
+                webRequest.Headers["Authorization"] = @"Basic " + credentials;
+
+                using (var response = (HttpWebResponse)webRequest.GetResponse())
+                using (Stream stream = response.GetResponseStream())
+                using (StreamReader streamReader = new StreamReader(stream))
+                {
+                    result = streamReader.ReadToEnd();
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.LogError(LogCode.Exception, String.Format("SecureIpcPost call to url {0} failed with message {1}", url, e.Message));
+                result = String.Empty;
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Reflection;
+using LogicNP.EZShellExtensions;
+
+namespace CloudDriveShellExt
+{
+    public class DirectLinkContextMenuHandler
+    {
+        private string productName { get; set; }
+        public string verb { get; set; }
+
+        public DirectLinkContextMenuHandler()
+        {
+
+        }
+
+        /// <summary>
+        /// A Bitmap read from a stream needs that stream open while in use, so stream and image are
+        /// released only after SetBitmap. Pixels of exactly this colour become transparent.
+        /// </summary>
+        private void SetMenuBitmap(ShellMenuItem smi, string filename)
+        {
+            System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(filename);
+            System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream);
+            image.MakeTransparent(System.Drawing.Color.FromArgb(255, 0, 255));
+            smi.SetBitmap(image);
+            stream.Close();
+            image.Dispose();
+        }
+
+        /// <summary>
+        /// Returns true even when the request fails, because showDlink's result is not checked.
+        /// False means an exception escaped it.
+        /// </summary>
+        public bool execute(string path)
+        {
+            SimpleLogger.LogDebug("GEtting Direct Link for path: "+path+"\n");
+            try
+            {
+                WebServer w = new WebServer();
+                w.showDlink(path);
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                SimpleLogger.LogError("Failed to get properties " + ex.Message);
+                return false;
+            }
+        }
+    }
+}
