@@ -20,7 +20,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -101,7 +101,7 @@ namespace ZENLANIX.Office.Common
             postvars.Add("shareid", shareid);
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
             DataSet ds = new DataSet();
             string strValue = "";
             int nStatusCode = 0;
@@ -119,7 +119,7 @@ namespace ZENLANIX.Office.Common
 
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
             DataSet ds = new DataSet();
             List<ShareUser> users = new List<ShareUser>();
 
@@ -166,7 +166,7 @@ namespace ZENLANIX.Office.Common
 
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             List<ShareGroup> groups = new List<ShareGroup>();
@@ -217,7 +217,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -249,7 +249,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -268,7 +268,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -287,7 +287,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -304,7 +304,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -323,7 +323,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -342,7 +342,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -359,7 +359,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -380,7 +380,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);
@@ -404,7 +404,7 @@ namespace ZENLANIX.Office.Common
             HttpPostCaller caller = new Office.Common.HttpPostCaller(HttpManager.HttpPost);
             string strResult;
             IAsyncResult result = caller.BeginInvoke(strPostURL, postvars, out strResult, null, null);
-            int status = caller.EndInvoke(out strResult, result);
+            bool status = caller.EndInvoke(out strResult, result);
 
             DataSet ds = new DataSet();
             Utility.XMLtoDataSet(strResult, ref ds);

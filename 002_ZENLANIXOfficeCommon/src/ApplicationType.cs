@@ -1,0 +1,12 @@
+namespace ZENLANIX.Office.Common
+{
+    /// <summary>
+    /// The Office application the add-in is working in.
+    /// </summary>
+    public enum ApplicationType
+    {
+        WORD,
+        EXCEL,
+        POWERPOINT
+    }
+}
