@@ -23,7 +23,7 @@ namespace ZENLANIX.Common.Proxy
             var cb = new CallbackWithMetaAndRecords<FileRecord>();
             // Reloads the shared cookie collection from saved settings before posting; the other
             // overloads reuse whatever collection is already set.
-            HttpProxy.GalvavikCookieCollection = HttpProxy.parseHeader(new SettingsManager().GetSettings().CookieString);
+            HttpProxy.TonidoCookieCollection = HttpProxy.parseHeader(new SettingsManager().GetSettings().CookieString);
             
             var httpParams = new NameValueCollection();
             httpParams.Add("path", path);
@@ -226,7 +226,7 @@ namespace ZENLANIX.Common.Proxy
             Uri uri = new Uri(url);
             // Cookie and user agent are set by hand because WebClient does not go through
             // HttpProxy and so carries no session of its own.
-            wc.Headers.Add(HttpRequestHeader.Cookie, HttpProxy.cookieString(HttpProxy.GalvavikCookieCollection));
+            wc.Headers.Add(HttpRequestHeader.Cookie, HttpProxy.cookieString(HttpProxy.TonidoCookieCollection));
             Settings settings = new SettingsManager().GetSettings();
             wc.Headers.Add(HttpRequestHeader.UserAgent, settings.UserAgent);
 

@@ -199,7 +199,7 @@ namespace ZENLANIX.Common.Proxy
                 CookieContainer cookieContainer = new CookieContainer();
                 // The session cookies from login go with each chunk; without them the server would
                 // not know the session.
-                cookieContainer.Add(HttpProxy.GalvavikCookieCollection);
+                cookieContainer.Add(HttpProxy.TonidoCookieCollection);
                 webRequest.CookieContainer = cookieContainer;
                 webRequest.UserAgent = AppConfig.getValue(Key.UserAgent);
 

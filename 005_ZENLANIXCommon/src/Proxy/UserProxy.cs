@@ -60,7 +60,7 @@ namespace ZENLANIX.Common.Proxy
             cb = new CallbackWithLoginParameters();
             // Assumes the reply has at least one record.
             DataRecord loginValue = loginValues.getRecordAt(0);
-            String cookieStr = HttpProxy.cookieString(HttpProxy.GalvavikCookieCollection);
+            String cookieStr = HttpProxy.cookieString(HttpProxy.TonidoCookieCollection);
             cb.onComplete(loginValue.getAsInteger("result"), loginValue.getAsString("message"), cookieStr);
 
             return cb;
@@ -93,7 +93,7 @@ namespace ZENLANIX.Common.Proxy
             }
             // Replaces the whole session cookie set, so the registration call below runs under the
             // SSO session.
-            HttpProxy.GalvavikCookieCollection = cookies;
+            HttpProxy.TonidoCookieCollection = cookies;
 
             // Called by client apps using the SSO tokens instead of user credentials.
             url = HttpProxy.StaticUrl + "/core/registerclientforrmc";
@@ -110,7 +110,7 @@ namespace ZENLANIX.Common.Proxy
 
             DataRecord loginValue = loginvalues.getRecordAt(0);
             CallbackWithLoginParameters cb = new CallbackWithLoginParameters();
-            String cookieStr = HttpProxy.cookieString(HttpProxy.GalvavikCookieCollection);
+            String cookieStr = HttpProxy.cookieString(HttpProxy.TonidoCookieCollection);
             cb.onComplete(loginValue.getAsInteger("result"), loginValue.getAsString("message"), cookieStr);
 
             return cb;
@@ -176,7 +176,7 @@ namespace ZENLANIX.Common.Proxy
 
             CallbackWithLoginParameters cb = new CallbackWithLoginParameters();
             DataRecord loginValue = loginvalues.getRecordAt(0);
-            String cookieStr = HttpProxy.cookieString(HttpProxy.GalvavikCookieCollection);
+            String cookieStr = HttpProxy.cookieString(HttpProxy.TonidoCookieCollection);
             cb.onComplete(loginValue.getAsInteger("result"), loginValue.getAsString("message"), cookieStr);
 
             return cb;
@@ -206,7 +206,7 @@ namespace ZENLANIX.Common.Proxy
         {
             CallbackWithMetaAndRecords<AuthRecord> cb = new CallbackWithMetaAndRecords<AuthRecord>();
 
-            HttpProxy.GalvavikCookieCollection = HttpProxy.parseHeader(new SettingsManager().GetSettings().CookieString);
+            HttpProxy.TonidoCookieCollection = HttpProxy.parseHeader(new SettingsManager().GetSettings().CookieString);
             String url = HttpProxy.StaticUrl + "/core/getauthenticationinfo";
             NameValueCollection post = new NameValueCollection();
             var responseXml = await HttpProxy.HttpPostAsync(url, post);
@@ -242,7 +242,7 @@ namespace ZENLANIX.Common.Proxy
         {
             CallbackWithMetaAndRecords<AuthRecord> cb = new CallbackWithMetaAndRecords<AuthRecord>();
 
-            HttpProxy.GalvavikCookieCollection = HttpProxy.parseHeader(new SettingsManager().GetSettings().CookieString);
+            HttpProxy.TonidoCookieCollection = HttpProxy.parseHeader(new SettingsManager().GetSettings().CookieString);
             String url = HttpProxy.StaticUrl + "/core/getauthenticationinfo";
             NameValueCollection post = new NameValueCollection();
             String responseXml;

@@ -1,0 +1,8 @@
+namespace ZENLANIX.Common.Schema
+{
+    public enum AddinType
+    {
+        Office,
+        Outlook
+    }
+}

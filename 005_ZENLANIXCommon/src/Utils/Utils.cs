@@ -1,0 +1,4 @@
+namespace ZENLANIX.Common.Utils
+{
+    // The namespace the Outlook add-in's side panel imports; it holds no type.
+}
