@@ -1,6 +1,6 @@
 using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Schema;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_OfficeHelper_AddIn.Common;
 using FC_OfficeHelper_AddIn.Properties;
 using System;
@@ -571,7 +571,7 @@ namespace FC_OfficeHelper_AddIn
             {
                 //sync
                 bool value = (bool)dgUser[5, e.RowIndex].EditedFormattedValue;
-                status = proxy.setUserAccessForShare(m_shareObj.ShareID, guest, "share", value, ref message);
+                status = proxy.setUserAccessForShare(m_shareObj.ShareID, guest, "sync", value, ref message);
             }
             else
             {
@@ -658,7 +658,7 @@ namespace FC_OfficeHelper_AddIn
             {
                 //sync
                 bool value = (bool)dgGroup[6, e.RowIndex].EditedFormattedValue;
-                status = proxy.setGroupAccessForShare(m_shareObj.ShareID, groupid, "share", value, ref message);
+                status = proxy.setGroupAccessForShare(m_shareObj.ShareID, groupid, "sync", value, ref message);
             }
             else
             {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Schema;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_OfficeHelper_AddIn.Properties;
 using Telerik.WinControls;
 

@@ -1,6 +1,6 @@
 using ZENLANIX.Common.Data;
 using ZENLANIX.Common.Proxy;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_OfficeHelper_AddIn.Library;
 using FC_OfficeHelper_AddIn.Properties;
 using System;
@@ -96,7 +96,7 @@ namespace FC_OfficeHelper_AddIn.Controls
                 {
                     string me = AddinController.Instance.Setting.Username;
 
-                    MessageItem item = new MessageItem(CommonMessageCode.COMMENTINFO_SUCCESS, "", Translate.GetString("fcalerttitle"));
+                    MessageItem item = new MessageItem((int)CommonMessageCode.COMMENTINFO_SUCCESS, "", Translate.GetString("fcalerttitle"));
                     List<KeyValuePair<string, string>> param = new List<KeyValuePair<string, string>>();
 
                     // Indices count only non-empty comments, so the keys stay contiguous: two

@@ -2,7 +2,7 @@ using ZENLANIX.Common;
 using ZENLANIX.Common.Data;
 using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Schema;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_OfficeHelper_AddIn.Properties;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;

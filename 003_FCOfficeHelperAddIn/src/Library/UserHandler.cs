@@ -3,7 +3,7 @@ using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Data;
 using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Schema;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_OfficeHelper_AddIn.Commands;
 using System;
 using System.Text;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using AddinExpress.XL;
 using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Schema;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_OfficeHelper_AddIn.Library;
 using FC_OfficeHelper_AddIn.Properties;
 using AddinExpress.Extensions;
