@@ -141,7 +141,7 @@ namespace FC_Office_AddIn
             return username != lockedBy;
         }
 
-        public void SaveFile(bool newRemotePath)
+        public void SaveFile(bool newRemotePath = false)
         {
             try
             {

@@ -192,7 +192,7 @@ namespace FC_Office_AddIn
                 grdFileList.Columns["fullsize"].Visible = false;
                 grdFileList.Columns["File Name"].Width = 290;
                 grdFileList.Columns["Modified Date"].Width = 150;
-                grdFileList.Columns["size"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+                grdFileList.Columns["Size"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 
             }
         }
