@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using LogicNP.EZShellExtensions;
+using CloudDriveShellExt.Translations;
 
 namespace CloudDriveShellExt
 {
@@ -11,6 +12,34 @@ namespace CloudDriveShellExt
 
         public SearchContextMenuHandler()
         {
+        }
+
+        /// <summary>
+        /// False when no mount point is configured. Reading the mount point also loads the
+        /// language that AddMenu uses, as in the folder menu's OnInitialize.
+        /// </summary>
+        public bool InitializeShellInstanceVariables()
+        {
+            productName = Utility.getProductName();
+            return Utility.getMountPoint() != "";
+        }
+
+        public bool PathContainsMountPoint(string path)
+        {
+            return Utility.PathContainsMountPoint(path);
+        }
+
+        /// <summary>
+        /// Adds the search item with the caption of the current language, as the folder menu does,
+        /// and keeps its verb for OnExecuteMenuItem.
+        /// </summary>
+        public void AddMenu(GetMenuitemsEventArgs e)
+        {
+            string language = Utility.getLanguage();
+            language = language == "english" ? "" : language.Substring(0, 2);
+            verb = "fcdsearch";
+            e.Menu.AddItem("").Separator = true;
+            e.Menu.AddItem(Translation.ResourceManager.GetString("searchsite" + language, Translation.Culture), verb, "Search");
         }
 
         /// <summary>
