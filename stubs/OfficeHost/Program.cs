@@ -24,9 +24,14 @@ namespace OfficeHost
                 return 1;
             }
             string addin = Path.GetFullPath(args[1]);
-            // Like Office, the add-in reads its own <addin>.dll.config, and what it references is
-            // found in its own folder.
-            AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", addin + ".config");
+            if (AppDomain.CurrentDomain.IsDefaultAppDomain())
+            {
+                // Like Office, the add-in runs with its own folder as base and reads its own
+                // <addin>.dll.config as the configuration.
+                AppDomainSetup setup = new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(addin), ConfigurationFile = addin + ".config" };
+                return AppDomain.CreateDomain(Path.GetFileName(addin), null, setup).ExecuteAssembly(Assembly.GetExecutingAssembly().Location, args);
+            }
+            // What the add-in references is taken from its folder, whatever version it names.
             AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
             {
                 string candidate = Path.Combine(Path.GetDirectoryName(addin), new AssemblyName(e.Name).Name + ".dll");
@@ -111,6 +116,15 @@ namespace OfficeHost
                     item.Pane.Dock = DockStyle.Bottom;
                     item.Pane.Height = 260;
                     item.Pane.Visible = false;
+                    // The header's close button hides the pane, as in Office.
+                    item.Pane.FormClosing += (s, e) =>
+                    {
+                        if (e.CloseReason == CloseReason.UserClosing)
+                        {
+                            e.Cancel = true;
+                            ((Form)s).Hide();
+                        }
+                    };
                     Controls.Add(item.Pane);
                     m_panes.Add(item.Pane);
                 }
