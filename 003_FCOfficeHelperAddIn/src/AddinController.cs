@@ -224,6 +224,7 @@ namespace FC_OfficeHelper_AddIn
 
             string url = Instance.Setting.ServerUrl;
             string cookiestring = Instance.Setting.CookieString;
+            m_alreadyLockedBySameUser = false;
 
             if (false == bLock)
             {

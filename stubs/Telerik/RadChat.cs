@@ -100,6 +100,7 @@ namespace Telerik.WinControls.UI
             input.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) { e.SuppressKeyPress = true; Send(); } };
             input.Enter += (s, e) => { if (input.ForeColor == SystemColors.GrayText) { input.Text = ""; input.ForeColor = SystemColors.WindowText; } };
             input.Leave += (s, e) => ShowNullText();
+            input.TextChanged += (s, e) => { if (input.ForeColor == SystemColors.GrayText && input.Text != ChatElement.InputTextBox.TextBoxItem.NullText) input.ForeColor = SystemColors.WindowText; };
             send.Click += (s, e) => Send();
             var inputRow = new Panel { Dock = DockStyle.Bottom, Height = input.PreferredHeight + 4 };
             inputRow.Controls.Add(input);

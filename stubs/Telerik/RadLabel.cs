@@ -25,6 +25,7 @@ namespace Telerik.WinControls.UI
         {
             LabelElement = new RadLabelElement(this);
             TextImageRelation = TextImageRelation.Overlay;
+            AutoSize = true;
         }
 
         public RadLabelElement LabelElement { get; private set; }

@@ -1751,7 +1751,7 @@ namespace ZENLANIX.Common.Translation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to By default, the file will be inserted to your drafts folder. &lt;br&gt;Thereâ€™s no way to directly insert it to your current email/attachment open.&lt;br&gt;&lt;br&gt;.
+        ///   Looks up a localized string similar to Version by {0} on {1}.
         /// </summary>
         internal static string versioninfotext {
             get {
