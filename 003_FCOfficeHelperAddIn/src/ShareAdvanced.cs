@@ -170,7 +170,7 @@ namespace FC_OfficeHelper_AddIn
                 this.cmbFileFolderPermissions.DataSource = dataSource;
                 this.cmbFileFolderPermissions.SelectedValue = "vd";
             }
-            addGuestWidget.SetTitle(Translate.GetString("AddGuestEmail"));
+            addGuestWidget.SetTitle(Translate.GetString("addguestemail"));
             btnAddLinkToEmail.Select();
         }
         #endregion
@@ -600,7 +600,7 @@ namespace FC_OfficeHelper_AddIn
                 {
                     if (attr.TableName == "group")
                     {
-                        addGroupWidget.Header = Translate.GetString("SelectGroupName");
+                        addGroupWidget.Header = Translate.GetString("selectgroupname");
                         addGroupWidget.BindData(attr, "groupname", "groupid");
                         addGroupWidget.Show();
                     }
