@@ -265,9 +265,12 @@ namespace CloudServer
         private string Unlock(string user, NameValueCollection form, HttpListenerContext context)
         {
             string path = Normalize(form["path"]);
-            FileLock fileLock = path == null ? null : LockOf(path);
-            if (fileLock == null || !CanAccess(user, path, false))
-                return Command(false, "File is not locked");
+            if (!CanAccess(user, path, false) || !IsFile(path))
+                return Command(false, "File not found: " + form["path"]);
+            // Unlocking a file that holds no lock leaves it as asked: unlocked.
+            FileLock fileLock = LockOf(path);
+            if (fileLock == null)
+                return Command(true, "File is not locked");
             if (fileLock.User != user && Owner(path) != user)
                 return Command(false, "File is locked by " + fileLock.User);
             m_State.Locks.Remove(fileLock);

@@ -72,6 +72,9 @@ namespace DriveClient
                 {
                     key.SetValue(namesAndValues[i], namesAndValues[i + 1]);
                 }
+                // Written out now: Mono saves registry changes only a few seconds later, and a reader
+                // that looks before then keeps the old values.
+                key.Flush();
             }
         }
 
