@@ -1,3 +1,4 @@
+using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Schema;
 using static ZENLANIX.Common.Translator;
@@ -36,8 +37,16 @@ namespace FC_OfficeHelper_AddIn
         /// The server address and session cookie are read once, when the dialog is created. Each
         /// proxy below is built from these values.
         /// </summary>
-        private string url = AddinController.Instance.Setting.ServerUrl;
-        private string cookiestring = AddinController.Instance.Setting.CookieString;
+        private string url = new SettingsManager().GetSettings().ServerUrl;
+        private string cookiestring = new SettingsManager().GetSettings().CookieString;
+        /// <summary>
+        /// The running add-in's module: the Office helper's, or the Outlook add-in's, which shows
+        /// this dialog too. Both have SendMessage and SendDesktopAlert(message, caption).
+        /// </summary>
+        private static dynamic Module
+        {
+            get { return AddinExpress.MSO.ADXAddinModule.CurrentInstance; }
+        }
         #endregion
         #region Constructor
         /// <summary>
@@ -223,7 +232,7 @@ namespace FC_OfficeHelper_AddIn
 
             proxy.quickShare(m_shareObj.ShareLocation, ref output, ref message);
             this.setSharDetail(output);
-            AddinModule.CurrentInstance.SendMessage(30005);
+            Module.SendMessage(30005);
         }
 
         /// <summary>
@@ -815,11 +824,11 @@ namespace FC_OfficeHelper_AddIn
 
             if (!proxy.updateShare(id, name, path, display, expiry, size, profile, notifications, password, ref response))
             {
-                AddinModule.CurrentInstance.SendDesktopAlert(Translate.GetString(string.Format("Failed to update Share {0}. {1}", name, response)), Translate.GetString("Share Update Failed"));
+                Module.SendDesktopAlert(Translate.GetString(string.Format("Failed to update Share {0}. {1}", name, response)), Translate.GetString("Share Update Failed"));
             }
             else
             {
-                AddinModule.CurrentInstance.SendDesktopAlert(Translate.GetString(string.Format("Updated Share {0} Successfully", name, response)), Translate.GetString("Share Update Success"));
+                Module.SendDesktopAlert(Translate.GetString(string.Format("Updated Share {0} Successfully", name, response)), Translate.GetString("Share Update Success"));
             }
 
             // Reloads after either outcome so the form shows what the server holds.
@@ -839,15 +848,15 @@ namespace FC_OfficeHelper_AddIn
 
                 if (!proxy.deleteShare(m_shareObj.ShareID, ref message))
                 {
-                    AddinModule.CurrentInstance.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareObj.ShareLocation, message), Translate.GetString("fcalerttitle"));
+                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareObj.ShareLocation, message), Translate.GetString("fcalerttitle"));
                 }
                 else
                 {
 
-                    AddinModule.CurrentInstance.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareObj.ShareLocation), Translate.GetString("fcalerttitle"));
+                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareObj.ShareLocation), Translate.GetString("fcalerttitle"));
                     this.Hide();
                 }
-                AddinModule.CurrentInstance.SendMessage(30005);
+                Module.SendMessage(30005);
             }
         }
 

@@ -27,8 +27,16 @@ namespace FC_OfficeHelper_AddIn
         /// Both values are read once, when the form is constructed. A settings change made while
         /// the dialog is open is not seen by this instance.
         /// </summary>
-        string url = AddinController.Instance.Setting.ServerUrl;
-        string cookiestring = AddinController.Instance.Setting.CookieString;
+        string url = new SettingsManager().GetSettings().ServerUrl;
+        string cookiestring = new SettingsManager().GetSettings().CookieString;
+        /// <summary>
+        /// The running add-in's module: the Office helper's, or the Outlook add-in's, which shows
+        /// this dialog too. Both have SendMessage and SendDesktopAlert(message, caption).
+        /// </summary>
+        private static dynamic Module
+        {
+            get { return AddinExpress.MSO.ADXAddinModule.CurrentInstance; }
+        }
         #region Constructor
         public ShareBasicForm()
         {
@@ -52,7 +60,7 @@ namespace FC_OfficeHelper_AddIn
             // Copies the displayed text, which setShareDetail sets to the same ShareURL that the
             // link opens.
             Clipboard.SetText(lnkUrl.Text);
-            AddinModule.CurrentInstance.SendDesktopAlert(Translate.GetString("clipboardcopysuccess"), Translate.GetString("fcalerttitle"));
+            Module.SendDesktopAlert(Translate.GetString("clipboardcopysuccess"), Translate.GetString("fcalerttitle"));
         }
         void lnkUrl_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
@@ -82,13 +90,13 @@ namespace FC_OfficeHelper_AddIn
                 {
                     // Message 30005 is sent on both outcomes, before the alert. On failure the
                     // dialog stays open so the user can try again.
-                    AddinModule.CurrentInstance.SendMessage(30005);
-                    AddinModule.CurrentInstance.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareDetail.ShareLocation, message), Translate.GetString("fcalerttitle"));
+                    Module.SendMessage(30005);
+                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareDetail.ShareLocation, message), Translate.GetString("fcalerttitle"));
                 }
                 else
                 {
-                    AddinModule.CurrentInstance.SendMessage(30005);
-                    AddinModule.CurrentInstance.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareDetail.ShareLocation), Translate.GetString("fcalerttitle"));
+                    Module.SendMessage(30005);
+                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareDetail.ShareLocation), Translate.GetString("fcalerttitle"));
                     this.Close();
                 }              
 

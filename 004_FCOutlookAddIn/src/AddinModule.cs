@@ -10,7 +10,7 @@ using FC_Outlook_AddIn.Library;
 using ZENLANIX.Common.Schema;
 using System.Drawing;
 using ZENLANIX.Common.Business;
-using ZENLANIX.Common.Translator;
+using static ZENLANIX.Common.Translator;
 using FC_Outlook_AddIn.Settings;
 using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Data;
@@ -427,7 +427,7 @@ namespace FC_Outlook_AddIn
                 {
                     SendDesktopAlert(String.Format(Translate.GetString("sharelinkmessage"), filename), Translate.GetString("fcalerttitle"));
 
-                    ShareBasic sb = new ShareBasic();
+                    FC_OfficeHelper_AddIn.ShareBasicForm sb = new FC_OfficeHelper_AddIn.ShareBasicForm();
                     sb.setShareDetail(share);
                     sb.Show();
                 }
@@ -464,7 +464,7 @@ namespace FC_Outlook_AddIn
         {
             Logger.LogDebug("Upload file---Addin call");
 
-            CallbackWithMeta ret = await UploadProxy.UploadFileAsync(remotePath, localPath);
+            CallbackWithMessage ret = await UploadProxy.UploadFileAsync(remotePath, localPath);
             if (ret.Success)
             {
                 int msgCode = (int)AddinModule.MessageCode.UPLOAD_SHARE;
@@ -515,7 +515,7 @@ namespace FC_Outlook_AddIn
                 Logger.LogDebug("No RMC Commands Received");
             }
 
-            foreach (RmcCommandRecord rcr in rc.Commands)
+            foreach (RmcCommandRecord rcr in rc.Commands.ToList())
             {
                 Logger.LogDebug("Received RMC Command " + rcr.getRemoteCommandId());
 

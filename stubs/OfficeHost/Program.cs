@@ -13,14 +13,14 @@ namespace OfficeHost
 {
     static class Program
     {
-        /// <summary>OfficeHost.exe word|excel|powerpoint path/to/Addin.dll</summary>
+        /// <summary>OfficeHost.exe word|excel|powerpoint|outlook path/to/Addin.dll</summary>
         [STAThread]
         static int Main(string[] args)
         {
-            string[] apps = { "word", "excel", "powerpoint" };
+            string[] apps = { "word", "excel", "powerpoint", "outlook" };
             if (args.Length != 2 || !apps.Contains(args[0].ToLower()) || !File.Exists(args[1]))
             {
-                Console.Error.WriteLine("Usage: OfficeHost.exe word|excel|powerpoint path/to/Addin.dll");
+                Console.Error.WriteLine("Usage: OfficeHost.exe word|excel|powerpoint|outlook path/to/Addin.dll");
                 return 1;
             }
             string addin = Path.GetFullPath(args[1]);
@@ -38,7 +38,7 @@ namespace OfficeHost
                 return File.Exists(candidate) ? Assembly.LoadFrom(candidate) : null;
             };
             Application.EnableVisualStyles();
-            Application.Run(new HostForm(args[0].ToLower(), addin));
+            Application.Run(args[0].ToLower() == "outlook" ? (Form)new OutlookWindow(addin) : new HostForm(args[0].ToLower(), addin));
             return 0;
         }
     }

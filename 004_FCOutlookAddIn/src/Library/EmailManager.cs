@@ -104,7 +104,7 @@ namespace FC_Outlook_AddIn.Library
                     {
                         try
                         {
-                            Settings settings = new SettingsManager().GetSettings();
+                            ZENLANIX.Common.Schema.Settings settings = new SettingsManager().GetSettings();
                             // The HTML and Word editors are handled the same way, both through
                             // HTMLBody. Any other editor type falls through to the plain-text Body
                             // branch.

@@ -24,14 +24,18 @@ namespace FC_Outlook_AddIn.Library
             String strHref = "";
             Outlook.Inspector activeInspector = AddinModule.CurrentInstance.OutlookApp.ActiveInspector();
 
-            // An open inspector that uses neither the HTML nor the Word editor leaves strHref
-            // empty, so the link is dropped from the text. With no inspector, HTML is assumed.
+            // An open inspector that uses neither the HTML nor the Word editor gets the plain URL.
+            // With no inspector, HTML is assumed.
             if (activeInspector != null)
             {
                 Outlook.OlEditorType et = activeInspector.EditorType;
                 if (et == Outlook.OlEditorType.olEditorHTML || et == Outlook.OlEditorType.olEditorWord)
                 {
                     strHref = String.Format("<a href='{0}'>{1}</a>", shareUrlRaw, shareUrlRaw);
+                }
+                else
+                {
+                    strHref = shareUrlRaw;
                 }
             }
             else

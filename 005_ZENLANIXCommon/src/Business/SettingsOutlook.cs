@@ -125,6 +125,7 @@ namespace ZENLANIX.Common.Business {
         public void DeleteSettings() {
             Logger.LogDebug("All Settings Deleted");
             SettingsData.Instance.DeleteAll();
+            ReadSettings();
         }
 
         public void ClearAccountSettings() {
@@ -134,6 +135,7 @@ namespace ZENLANIX.Common.Business {
             settingsData.DeleteKey("password");
             settingsData.DeleteKey("serverurl");
             settingsData.DeleteKey("cookiestring");
+            ReadSettings();
         }
 
         public void LoadRmcSettings(string xmldata) {
@@ -204,13 +206,13 @@ namespace ZENLANIX.Common.Business {
                     string tempAutoUpload = this.m_setting.UploadSetting.AutoUpload;
                     long tempAutoUploadSize = this.m_setting.UploadSetting.AutoUploadSize;
                     try {
-                        kvData.upsertKeyValue("autoupload", "1");
-                        kvData.upsertKeyValue("autouploadsize", node.SelectSingleNode("autouploadsize").InnerText.Trim());
+                        settingsData.UpsertKeyValue("autoupload", "1");
+                        settingsData.UpsertKeyValue("autouploadsize", node.SelectSingleNode("autouploadsize").InnerText.Trim());
                         this.m_setting.UploadSetting.AutoUpload = "1";
                         this.m_setting.UploadSetting.AutoUploadSize = Int64.Parse(node.SelectSingleNode("autouploadsize").InnerText.Trim());
                     } catch (Exception) {
-                        kvData.upsertKeyValue("autoupload", tempAutoUpload);
-                        kvData.upsertKeyValue("autouploadsize", tempAutoUploadSize.ToString());
+                        settingsData.UpsertKeyValue("autoupload", tempAutoUpload);
+                        settingsData.UpsertKeyValue("autouploadsize", tempAutoUploadSize.ToString());
                         this.m_setting.UploadSetting.AutoUpload = tempAutoUpload;
                         this.m_setting.UploadSetting.AutoUploadSize = tempAutoUploadSize;
                     }
