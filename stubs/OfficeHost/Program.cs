@@ -37,6 +37,12 @@ namespace OfficeHost
                 string candidate = Path.Combine(Path.GetDirectoryName(addin), new AssemblyName(e.Name).Name + ".dll");
                 return File.Exists(candidate) ? Assembly.LoadFrom(candidate) : null;
             };
+            // Mono's HttpUtility would otherwise load the web configuration on its first use, and
+            // from then on the add-in's own appSettings are no longer read.
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
+            // Like Office, an exception the add-in leaves unhandled is shown, not fatal to the host.
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            Application.ThreadException += (sender, e) => MessageBox.Show(e.Exception.Message, "Add-in error");
             Application.EnableVisualStyles();
             Application.Run(args[0].ToLower() == "outlook" ? (Form)new OutlookWindow(addin) : new HostForm(args[0].ToLower(), addin));
             return 0;
