@@ -67,7 +67,7 @@ namespace FC_Outlook_AddIn.Library
                 return;
             }
             EmailManager.AppendTextToEmail(Helper.FormatShareLink(name, share.ShareURL, share.SharePassword));
-            AddinModule.CurrentInstance.SendDesktopAlert(Translate.GetString("sharelinkmessage") + name, Translate.GetString("fcalerttitle"));
+            AddinModule.CurrentInstance.SendDesktopAlert(String.Format(Translate.GetString("sharelinkmessage"), name), Translate.GetString("fcalerttitle"));
         }
     }
 }
