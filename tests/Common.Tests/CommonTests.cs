@@ -5,6 +5,9 @@ using ZENLANIX.Common;
 using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Data;
 
+// One test at a time: two threads that load SQLite's native library at once under Mono can fail.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Common.Tests
 {
     /// <summary>

@@ -10,6 +10,9 @@ using ZENLANIX.Common.Schema;
 
 namespace OfficeHelper.Tests
 {
+    // With the Drive client's fixture: Mono's registry keeps a key as this process first read it,
+    // so nothing here may read the client's key before the client has written it.
+    [Collection("drive")]
     public class MessagePlumbingTests
     {
         [Fact]
