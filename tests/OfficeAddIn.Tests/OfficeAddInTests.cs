@@ -71,6 +71,7 @@ namespace OfficeAddIn.Tests
                 Office.Row(chooser, "Documents");
                 Office.Select(chooser, "Documents");
                 Office.DoubleClickRow(chooser, "Documents");
+                Office.Row(chooser, "Report.docx");
                 Office.Control<Button>(chooser, "btnHome").PerformClick();
                 Office.Pump(() => grid.Rows.Count == 1 && (string)grid.Rows[0].Cells["File Name"].Value == "alice");
                 Assert.Equal(new[] { "Invalid Selection. Select a valid File." }, office.Messages);
