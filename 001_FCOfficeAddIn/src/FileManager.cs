@@ -120,10 +120,9 @@ namespace FC_Office_AddIn
         {
             if (!this.IsAuthenticated())
                 return;
-            // Shown first: the listing reply is marshalled to the form, which needs its handle.
-            this.m_filefolderChooser.Show();
             // An empty path starts browsing at the root of the cloud store.
             this.m_filefolderChooser.ShareFromFileCloud("");
+            this.m_filefolderChooser.Show();
         }
 
         /// <summary>

@@ -45,6 +45,9 @@ namespace FC_Office_AddIn
         public FrmFileFolderChooser()
         {
             InitializeComponent();
+            // The listing reply is marshalled through BeginInvoke, which needs the handle even
+            // before the form is shown.
+            IntPtr handle = this.Handle;
         }
 
         public virtual void onFileSelected(FileFolderEventArgs args)
