@@ -42,12 +42,13 @@ namespace Telerik.WinControls.UI
     }
 
     /// <summary>
-    /// The header is painted in the panel's top padding, so docked content sits below it. A click on the
+    /// The header is painted in the panel's top padding (the 20 pixels 003 adds to a section's content
+    /// height for it), so docked content sits below it. A click on the
     /// header hides the content and shrinks the panel to the header; a second click restores both.
     /// </summary>
     public class RadCollapsiblePanel : Panel
     {
-        const int HeaderHeight = 24;
+        const int HeaderHeight = 20;
         string headerText = "";
         int expandedHeight;
 

@@ -114,10 +114,22 @@ namespace OfficeHelper.Tests
             using (var host = new Host(ADXOfficeHostApp.ohaWord))
             {
                 OfficeFile file = host.Open(drive.Doc("Minutes.docx"));
-                file.Text = "Second draft";
-                file.Save();
-                drive.Sync();
-                Host.Pump(() => host.Labels.Any(l => l.StartsWith(string.Format(ZENLANIX.Common.Translator.Translate.GetString("versioninfotext"), "You", ""))));
+                RadCollapsiblePanel versions = Host.All(host.Pane).OfType<RadCollapsiblePanel>().Single(p => p.HeaderText == "Versions");
+                string mine = string.Format(ZENLANIX.Common.Translator.Translate.GetString("versioninfotext"), "You", "");
+                foreach (string text in new[] { "Second draft", "Third draft" })
+                {
+                    file.Text = text;
+                    file.Save();
+                    drive.Sync();
+                    int shown = text == "Second draft" ? 1 : 2;
+                    Host.Pump(() => host.Labels.Any(l => l.Split('\n').Count(line => line.StartsWith(mine)) == shown));
+                    // The section keeps its height over the pane's refreshes: the header and each version line.
+                    int height = versions.Height;
+                    DateTime later = DateTime.Now.AddSeconds(3.5);
+                    Host.Pump(() => DateTime.Now > later);
+                    Assert.Equal(height, versions.Height);
+                    Assert.True(Host.All(versions).OfType<RadLabel>().Single().Height >= 20 * (shown + 1));
+                }
 
                 RadChat chat = Host.All(host.Pane).OfType<RadChat>().Single();
                 Host.All(chat).OfType<TextBox>().Single().Text = "Approved";

@@ -188,9 +188,8 @@ namespace FC_OfficeHelper_AddIn.Controls
             {
                 versioninfo.ProcessMessage(code);
                 // The panel is resized to the control's height after the control has handled the
-                // message. When more than one version is shown, that control has fixed itself at
-                // 120, so the panel becomes 120 with no extra room for the header.
-                pnlVersionInfo.Size = new System.Drawing.Size(0, versioninfo.Height);
+                // message, with the twenty pixels of the header, as where the panels are made.
+                pnlVersionInfo.Size = new System.Drawing.Size(0, versioninfo.Height + 20);
             }
 
             if (code > 50000 && code < 60000)
