@@ -3,7 +3,8 @@
 # Drive client stand-in in this terminal (type "sync" there to upload local changes, "quit" to stop all).
 # Usage: stubs/start-explorer.sh [DriveClient options, e.g. --language german --lock 1]
 # Data: $EXPLORER_DEMO (default ~/explorer-demo): server/ (the server's storage, user alice, password
-# secret) and Drive/ (the mount). Without $DISPLAY, ExplorerHost runs on a virtual screen of Xvfb.
+# secret, and the team folder user team, whose folder is shared with alice) and Drive/ (the mount).
+# Without $DISPLAY, ExplorerHost runs on a virtual screen of Xvfb.
 set -e
 cd "$(dirname "$0")/.."
 export MONO_IOMAP=all
@@ -20,10 +21,20 @@ if [ ! -d "$DEMO/server/storage/alice" ]; then
     echo "Welcome to the example drive." > "$DEMO/server/storage/alice/Welcome.txt"
     echo "Q1: 42" > "$DEMO/server/storage/alice/Reports/Q1 figures.txt"
 fi
+if [ ! -d "$DEMO/server/storage/team" ]; then
+    mkdir -p "$DEMO/server/storage/team/Projects"
+    echo "Plan: ship in May." > "$DEMO/server/storage/team/Projects/Plan.txt"
+    echo "Budget: 12000" > "$DEMO/server/storage/team/Projects/Budget.txt"
+fi
 mkdir -p "$DEMO/Drive"
 trap 'kill $(jobs -p) 2>/dev/null' EXIT
-mono "$BIN/CloudServer/debug/CloudServer.exe" --port "$SERVER_PORT" --data "$DEMO/server" --user alice:secret > "$DEMO/cloudserver.log" 2>&1 &
+mono "$BIN/CloudServer/debug/CloudServer.exe" --port "$SERVER_PORT" --data "$DEMO/server" --user alice:secret --user team:secret > "$DEMO/cloudserver.log" 2>&1 &
 until (exec 3<>"/dev/tcp/127.0.0.1/$SERVER_PORT") 2>/dev/null; do sleep 0.5; done
+# The team folder user shares its folder with alice (again on a later start: the server keeps the share).
+SERVER=http://127.0.0.1:$SERVER_PORT
+curl -s -c "$DEMO/team.cookies" -d "userid=team&password=secret" "$SERVER/core/loginguest" > /dev/null
+share=$(curl -s -b "$DEMO/team.cookies" -d "sharelocation=/team" "$SERVER/app/websharepro/quickshare" | sed -n 's:.*<shareid>\([^<]*\)</shareid>.*:\1:p')
+curl -s -b "$DEMO/team.cookies" -d "shareid=$share&userid=alice" "$SERVER/core/addusertoshare" > /dev/null
 if [ -z "$DISPLAY" ]; then
     screen=77
     while [ -e "/tmp/.X11-unix/X$screen" ]; do screen=$((screen + 1)); done
@@ -32,5 +43,5 @@ if [ -z "$DISPLAY" ]; then
     echo "ExplorerHost shows on display :$screen (screenshot: DISPLAY=:$screen import -window root shot.png)"
 fi
 ( until (exec 3<>"/dev/tcp/127.0.0.1/$CLIENT_PORT") 2>/dev/null; do sleep 0.5; done
-  mono "$BIN/ExplorerHost/debug/ExplorerHost.exe" "$DEMO/Drive" > "$DEMO/explorerhost.log" 2>&1 ) &
-mono "$BIN/DriveClient/debug/DriveClient.exe" "http://127.0.0.1:$SERVER_PORT" alice secret "$DEMO/Drive" --port "$CLIENT_PORT" "$@"
+  exec mono "$BIN/ExplorerHost/debug/ExplorerHost.exe" "$DEMO/Drive" > "$DEMO/explorerhost.log" 2>&1 ) &
+mono "$BIN/DriveClient/debug/DriveClient.exe" "$SERVER" alice secret "$DEMO/Drive" --port "$CLIENT_PORT" --teamfolderuser team "$@"

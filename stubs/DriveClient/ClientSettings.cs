@@ -11,7 +11,7 @@ namespace DriveClient
 {
     class ClientSettings
     {
-        public readonly string ServerUrl, User, Mount, Port, Language, Product, DefaultLock, DefaultReadLock, DbPath, ClientId, ClientDisplayName;
+        public readonly string ServerUrl, User, Mount, Port, Language, Product, DefaultLock, DefaultReadLock, TeamFolderUser, DbPath, ClientId, ClientDisplayName;
 
         public ClientSettings(string serverUrl, string user, string mount, Dictionary<string, string> options)
         {
@@ -23,6 +23,7 @@ namespace DriveClient
             Product = options["--product"];
             DefaultLock = options["--lock"];
             DefaultReadLock = options["--readlock"];
+            TeamFolderUser = options["--teamfolderuser"];
             DbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Product, "data", "fcd.sq");
             Directory.CreateDirectory(Path.GetDirectoryName(DbPath));
             Execute("create table if not exists config (name text primary key, value text)");

@@ -1,7 +1,9 @@
-// Stand-in for the desktop Drive client: its "My Files" folder, kept in step with the user's folder on the CloudServer.
+// Stand-in for the desktop Drive client: its "My Files" and "Team Folders" folders, kept in step with the user's folder and the team folder user's on the CloudServer.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Security.Cryptography;
 
 namespace DriveClient
@@ -10,32 +12,51 @@ namespace DriveClient
     {
         private readonly ClientSettings settings;
         private readonly ServerSession server;
+        public const string TeamFolders = "Team Folders";
         public readonly string MyFiles;
+        /// <summary>
+        /// Each local folder of the mount and the server folder it mirrors.
+        /// </summary>
+        private readonly Dictionary<string, string> roots = new Dictionary<string, string>();
 
         public LocalFolder(ClientSettings settings, ServerSession server)
         {
             this.settings = settings;
             this.server = server;
-            MyFiles = Path.Combine(settings.Mount, "My Files");
+            // My Files has the name 006's translations give it in the client's language ("myfiles" and the
+            // language's first two letters); English, and a language they don't hold, keep "My Files".
+            string translated = settings.Language == "english" ? null : new ResourceManager("CloudDriveShellExt.Translations.Translation",
+                typeof(CloudDriveShellExt.ComReg).Assembly).GetString("myfiles" + settings.Language.Substring(0, 2));
+            MyFiles = Path.Combine(settings.Mount, translated ?? "My Files");
+            roots[MyFiles] = "/" + settings.User;
+            if (settings.TeamFolderUser != "")
+            {
+                roots[Path.Combine(settings.Mount, TeamFolders)] = "/" + settings.TeamFolderUser;
+            }
         }
 
         /// <summary>
-        /// "&lt;mount&gt;\My Files\a\b.txt" is "/&lt;user&gt;/a/b.txt" on the server; null outside My
-        /// Files. The shell and the add-ins hand Windows paths, so backslashes are separators.
+        /// "&lt;mount&gt;\My Files\a\b.txt" is "/&lt;user&gt;/a/b.txt" on the server, "&lt;mount&gt;\Team
+        /// Folders\a\b.txt" is "/&lt;team folder user&gt;/a/b.txt"; null outside both. The shell and the
+        /// add-ins hand Windows paths, so backslashes are separators.
         /// </summary>
         public string RemotePath(string localPath)
         {
             string path = Path.GetFullPath(localPath.Replace('\\', Path.DirectorySeparatorChar)).TrimEnd(Path.DirectorySeparatorChar);
-            if (path != MyFiles && !path.StartsWith(MyFiles + Path.DirectorySeparatorChar))
+            foreach (KeyValuePair<string, string> root in roots)
             {
-                return null;
+                if (path == root.Key || path.StartsWith(root.Key + Path.DirectorySeparatorChar))
+                {
+                    return root.Value + path.Substring(root.Key.Length).Replace(Path.DirectorySeparatorChar, '/');
+                }
             }
-            return "/" + settings.User + path.Substring(MyFiles.Length).Replace(Path.DirectorySeparatorChar, '/');
+            return null;
         }
 
         private string LocalPath(string remotePath)
         {
-            return MyFiles + remotePath.Substring(settings.User.Length + 1).Replace('/', Path.DirectorySeparatorChar);
+            KeyValuePair<string, string> root = roots.First(r => remotePath == r.Value || remotePath.StartsWith(r.Value + "/"));
+            return root.Key + remotePath.Substring(root.Value.Length).Replace('/', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
@@ -53,14 +74,17 @@ namespace DriveClient
         }
 
         /// <summary>
-        /// Brings the server's files in; a file changed here and not yet uploaded is kept. Returns
-        /// how many local files were written.
+        /// Brings the server's files into both folders; a file changed here and not yet uploaded is
+        /// kept. Returns how many local files were written.
         /// </summary>
         public int Pull()
         {
             int written = 0;
-            Directory.CreateDirectory(MyFiles);
-            foreach (var entry in server.List("/" + settings.User).ToList())
+            foreach (string folder in roots.Keys)
+            {
+                Directory.CreateDirectory(folder);
+            }
+            foreach (var entry in roots.Values.SelectMany(server.List).ToList())
             {
                 string localPath = LocalPath(entry.Key);
                 if (entry.Value)
@@ -88,7 +112,7 @@ namespace DriveClient
         public int Push()
         {
             int uploaded = 0;
-            foreach (string localPath in Directory.GetFiles(MyFiles, "*", SearchOption.AllDirectories))
+            foreach (string localPath in roots.Keys.SelectMany(folder => Directory.GetFiles(folder, "*", SearchOption.AllDirectories)))
             {
                 string remotePath = RemotePath(localPath);
                 string hash = Hash(localPath);

@@ -95,8 +95,9 @@ namespace DriveClient
                     DataTable shares = share.Tables["share"];
                     return shares != null ? "share link " + shares.Rows[0]["shareurl"] : "no share: " + share.Tables[0].Rows[0]["message"];
                 case "props":
-                    DataTable info = server.Post("/core/fileinfo", "file", remotePath).Tables.Cast<DataTable>().First(t => t.TableName != "meta");
-                    return string.Join(", ", info.Columns.Cast<DataColumn>().Select(c => c.ColumnName + "=" + info.Rows[0][c]));
+                    DataSet props = server.Post("/core/fileinfo", "file", remotePath);
+                    DataTable info = props.Tables["entry"];
+                    return info != null ? string.Join(", ", info.Columns.Cast<DataColumn>().Select(c => c.ColumnName + "=" + info.Rows[0][c])) : "no properties: " + props.Tables[0].Rows[0]["message"];
                 case "getdlink":
                     return "direct link " + server.Url + "/core/downloadfile?filepath=" + Uri.EscapeDataString(remotePath) + "&filename=" + Uri.EscapeDataString(remotePath.Substring(remotePath.LastIndexOf('/') + 1));
                 default:
@@ -111,8 +112,8 @@ namespace DriveClient
         private string SettingsRecord()
         {
             return new XElement("settings", new XElement("setting",
-                new XElement("teamfolderdisplayname", "Team Folders"),
-                new XElement("teamfolderusername", ""),
+                new XElement("teamfolderdisplayname", LocalFolder.TeamFolders),
+                new XElement("teamfolderusername", settings.TeamFolderUser),
                 new XElement("networkfolderdisplayname", "Network Shares"),
                 new XElement("defaultlockstatus", settings.DefaultLock),
                 new XElement("defaultreadlockstatus", settings.DefaultReadLock),

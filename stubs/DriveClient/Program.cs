@@ -8,13 +8,13 @@ namespace DriveClient
 {
     static class Program
     {
-        const string Usage = "Usage: DriveClient.exe <server url> <user> <password> <mount folder> [--port 34570] [--language english|german|french|...] [--product \"Welronia Drive\"] [--lock 0|1] [--readlock 0|1]";
+        const string Usage = "Usage: DriveClient.exe <server url> <user> <password> <mount folder> [--port 34570] [--language english|german|french|...] [--product \"Welronia Drive\"] [--lock 0|1] [--readlock 0|1] [--teamfolderuser <user>]";
 
         static int Main(string[] args)
         {
             Dictionary<string, string> options = new Dictionary<string, string>
             {
-                { "--port", "34570" }, { "--language", "english" }, { "--product", "Welronia Drive" }, { "--lock", "0" }, { "--readlock", "0" },
+                { "--port", "34570" }, { "--language", "english" }, { "--product", "Welronia Drive" }, { "--lock", "0" }, { "--readlock", "0" }, { "--teamfolderuser", "" },
             };
             List<string> positional = new List<string>();
             for (int i = 0; i < args.Length; i++)
@@ -43,7 +43,7 @@ namespace DriveClient
                 return 1;
             }
             LocalFolder folder = new LocalFolder(settings, server);
-            Console.WriteLine("Logged in to " + settings.ServerUrl + " as " + settings.User + "; " + folder.Pull() + " file(s) brought into " + folder.MyFiles);
+            Console.WriteLine("Logged in to " + settings.ServerUrl + " as " + settings.User + "; " + folder.Pull() + " file(s) brought into " + settings.Mount);
             settings.Write();
             new LocalService(settings, server, folder).Start();
             Console.WriteLine("Answering on http://127.0.0.1:" + settings.Port + "/ ; type 'sync' to upload local changes and fetch the server's, 'quit' to stop.");

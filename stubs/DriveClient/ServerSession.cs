@@ -92,8 +92,17 @@ namespace DriveClient
             string boundary = "----" + Guid.NewGuid().ToString("N");
             byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + Name(remotePath) + "\"\r\nContent-Type: application/octet-stream\r\n\r\n");
             byte[] tail = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
-            string reply = Encoding.UTF8.GetString(Send("/upload?appname=explorer&path=" + Uri.EscapeDataString(folder) + "&filename=" + Uri.EscapeDataString(Name(remotePath)) + "&complete=1&offset=0",
-                "multipart/form-data; boundary=" + boundary, head.Concat(content).Concat(tail).ToArray()));
+            string reply;
+            try
+            {
+                reply = Encoding.UTF8.GetString(Send("/upload?appname=explorer&path=" + Uri.EscapeDataString(folder) + "&filename=" + Uri.EscapeDataString(Name(remotePath)) + "&complete=1&offset=0",
+                    "multipart/form-data; boundary=" + boundary, head.Concat(content).Concat(tail).ToArray()));
+            }
+            catch (WebException ex)
+            {
+                // A refusal (a folder the user may only read, a lock of another user) comes as an error status.
+                reply = ex.Message;
+            }
             return reply == "OK" ? null : reply;
         }
 

@@ -11,9 +11,9 @@ using Xunit;
 namespace OfficeHelper.Tests
 {
     /// <summary>
-    /// A CloudServer with alice and bob (group Sales) and alice's documents, and the Drive client
-    /// logged in as alice: it writes the registry values and database 003 reads and answers its
-    /// settings requests. The stores go to a temp XDG_CONFIG_HOME.
+    /// A CloudServer with alice and bob (group Sales), alice's documents and the team folder user's
+    /// folder shared with her, and the Drive client logged in as alice: it writes the registry values
+    /// and database 003 and 006 read and answers their requests. The stores go to a temp XDG_CONFIG_HOME.
     /// </summary>
     public sealed class DriveFixture : IDisposable
     {
@@ -30,6 +30,8 @@ namespace OfficeHelper.Tests
             string storage = Path.Combine(temp, "data", "storage", "alice", "Documents");
             Directory.CreateDirectory(storage);
             foreach (string name in Documents) File.WriteAllText(Path.Combine(storage, name), "First draft of " + name);
+            Directory.CreateDirectory(Path.Combine(temp, "data", "storage", "team", "Projects"));
+            File.WriteAllText(Path.Combine(temp, "data", "storage", "team", "Projects", "Plan.txt"), "Ship in May");
             Outside = Path.Combine(temp, "elsewhere", "Notes.docx");
             Directory.CreateDirectory(Path.GetDirectoryName(Outside));
             File.WriteAllText(Outside, "Not in the Drive folder");
@@ -37,8 +39,10 @@ namespace OfficeHelper.Tests
             int port = FreePort();
             Url = "http://127.0.0.1:" + port;
             Mount = Path.Combine(temp, "drive");
-            server = Start("CloudServer.exe", string.Format("--port {0} --data \"{1}\" --user alice:secret --user bob:secret --group Sales:alice,bob", port, Path.Combine(temp, "data")), "CloudServer on");
-            client = Start("DriveClient.exe", string.Format("{0} alice secret \"{1}\" --port {2} --lock 1", Url, Mount, FreePort()), "Answering on");
+            server = Start("CloudServer.exe", string.Format("--port {0} --data \"{1}\" --user alice:secret --user bob:secret --user team:secret --group Sales:alice,bob", port, Path.Combine(temp, "data")), "CloudServer on");
+            string teamShare = Post("team", "/app/websharepro/quickshare", "sharelocation", "/team").Split(new[] { "<shareid>", "</shareid>" }, StringSplitOptions.None)[1];
+            Post("team", "/core/addusertoshare", "shareid", teamShare, "userid", "alice");
+            client = Start("DriveClient.exe", string.Format("{0} alice secret \"{1}\" --port {2} --lock 1 --teamfolderuser team", Url, Mount, FreePort()), "Answering on");
         }
 
         /// <summary>A stand-in program in its own process, as it runs beside Office, once it says it is ready.</summary>
@@ -67,14 +71,20 @@ namespace OfficeHelper.Tests
         /// <summary>A request to the CloudServer as one of its users.</summary>
         public string Post(string user, string path, params string[] namesAndValues)
         {
+            var form = new NameValueCollection();
+            for (int i = 0; i < namesAndValues.Length; i += 2) form.Add(namesAndValues[i], namesAndValues[i + 1]);
+            return Encoding.UTF8.GetString(As(user).UploadValues(Url + path, form));
+        }
+
+        /// <summary>A web client with the user's session on the CloudServer.</summary>
+        public WebClient As(string user)
+        {
             if (!sessions.ContainsKey(user))
             {
                 sessions[user] = new CookieContainer();
                 Post(user, "/core/loginguest", "userid", user, "password", "secret");
             }
-            var form = new NameValueCollection();
-            for (int i = 0; i < namesAndValues.Length; i += 2) form.Add(namesAndValues[i], namesAndValues[i + 1]);
-            return Encoding.UTF8.GetString(new Session(sessions[user]).UploadValues(Url + path, form));
+            return new Session(sessions[user]);
         }
 
         public string LockInfo(string name)
@@ -82,10 +92,18 @@ namespace OfficeHelper.Tests
             return Post("alice", "/core/getfilelockinfo", "path", "/alice/Documents/" + name);
         }
 
-        static void Expect(Process process, string text)
+        /// <summary>The line the client prints next that holds the text.</summary>
+        public string ClientSays(string text)
         {
-            for (string line = process.StandardOutput.ReadLine(); !line.Contains(text); line = process.StandardOutput.ReadLine())
+            return Expect(client, text);
+        }
+
+        static string Expect(Process process, string text)
+        {
+            string line = process.StandardOutput.ReadLine();
+            for (; !line.Contains(text); line = process.StandardOutput.ReadLine())
                 Assert.NotNull(line);
+            return line;
         }
 
         static int FreePort()
