@@ -39,14 +39,6 @@ namespace FC_OfficeHelper_AddIn
         /// </summary>
         private string url = new SettingsManager().GetSettings().ServerUrl;
         private string cookiestring = new SettingsManager().GetSettings().CookieString;
-        /// <summary>
-        /// The running add-in's module: the Office helper's, or the Outlook add-in's, which shows
-        /// this dialog too. Both have SendMessage and SendDesktopAlert(message, caption).
-        /// </summary>
-        private static dynamic Module
-        {
-            get { return AddinExpress.MSO.ADXAddinModule.CurrentInstance; }
-        }
         #endregion
         #region Constructor
         /// <summary>
@@ -232,7 +224,7 @@ namespace FC_OfficeHelper_AddIn
 
             proxy.quickShare(m_shareObj.ShareLocation, ref output, ref message);
             this.setSharDetail(output);
-            Module.SendMessage(30005);
+            Library.Helper.CurrentModule.SendMessage(30005);
         }
 
         /// <summary>
@@ -824,11 +816,11 @@ namespace FC_OfficeHelper_AddIn
 
             if (!proxy.updateShare(id, name, path, display, expiry, size, profile, notifications, password, ref response))
             {
-                Module.SendDesktopAlert(Translate.GetString(string.Format("Failed to update Share {0}. {1}", name, response)), Translate.GetString("Share Update Failed"));
+                Library.Helper.CurrentModule.SendDesktopAlert(Translate.GetString(string.Format("Failed to update Share {0}. {1}", name, response)), Translate.GetString("Share Update Failed"));
             }
             else
             {
-                Module.SendDesktopAlert(Translate.GetString(string.Format("Updated Share {0} Successfully", name, response)), Translate.GetString("Share Update Success"));
+                Library.Helper.CurrentModule.SendDesktopAlert(Translate.GetString(string.Format("Updated Share {0} Successfully", name, response)), Translate.GetString("Share Update Success"));
             }
 
             // Reloads after either outcome so the form shows what the server holds.
@@ -848,15 +840,15 @@ namespace FC_OfficeHelper_AddIn
 
                 if (!proxy.deleteShare(m_shareObj.ShareID, ref message))
                 {
-                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareObj.ShareLocation, message), Translate.GetString("fcalerttitle"));
+                    Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareObj.ShareLocation, message), Translate.GetString("fcalerttitle"));
                 }
                 else
                 {
 
-                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareObj.ShareLocation), Translate.GetString("fcalerttitle"));
+                    Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareObj.ShareLocation), Translate.GetString("fcalerttitle"));
                     this.Hide();
                 }
-                Module.SendMessage(30005);
+                Library.Helper.CurrentModule.SendMessage(30005);
             }
         }
 

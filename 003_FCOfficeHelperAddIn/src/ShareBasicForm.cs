@@ -29,14 +29,6 @@ namespace FC_OfficeHelper_AddIn
         /// </summary>
         string url = new SettingsManager().GetSettings().ServerUrl;
         string cookiestring = new SettingsManager().GetSettings().CookieString;
-        /// <summary>
-        /// The running add-in's module: the Office helper's, or the Outlook add-in's, which shows
-        /// this dialog too. Both have SendMessage and SendDesktopAlert(message, caption).
-        /// </summary>
-        private static dynamic Module
-        {
-            get { return AddinExpress.MSO.ADXAddinModule.CurrentInstance; }
-        }
         #region Constructor
         public ShareBasicForm()
         {
@@ -60,7 +52,7 @@ namespace FC_OfficeHelper_AddIn
             // Copies the displayed text, which setShareDetail sets to the same ShareURL that the
             // link opens.
             Clipboard.SetText(lnkUrl.Text);
-            Module.SendDesktopAlert(Translate.GetString("clipboardcopysuccess"), Translate.GetString("fcalerttitle"));
+            Library.Helper.CurrentModule.SendDesktopAlert(Translate.GetString("clipboardcopysuccess"), Translate.GetString("fcalerttitle"));
         }
         void lnkUrl_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
@@ -90,13 +82,13 @@ namespace FC_OfficeHelper_AddIn
                 {
                     // Message 30005 is sent on both outcomes, before the alert. On failure the
                     // dialog stays open so the user can try again.
-                    Module.SendMessage(30005);
-                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareDetail.ShareLocation, message), Translate.GetString("fcalerttitle"));
+                    Library.Helper.CurrentModule.SendMessage(30005);
+                    Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareDetail.ShareLocation, message), Translate.GetString("fcalerttitle"));
                 }
                 else
                 {
-                    Module.SendMessage(30005);
-                    Module.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareDetail.ShareLocation), Translate.GetString("fcalerttitle"));
+                    Library.Helper.CurrentModule.SendMessage(30005);
+                    Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareDetail.ShareLocation), Translate.GetString("fcalerttitle"));
                     this.Close();
                 }              
 

@@ -151,6 +151,15 @@ namespace FC_OfficeHelper_AddIn.Library
             }
         }
 
+        /// <summary>
+        /// The running add-in's module: the Office helper's, or the Outlook add-in's, which shows
+        /// the share dialogs too. Both have SendMessage and SendDesktopAlert(message, caption).
+        /// </summary>
+        public static dynamic CurrentModule
+        {
+            get { return AddinExpress.MSO.ADXAddinModule.CurrentInstance; }
+        }
+
         public static string GetVersion()
         {
             string path = Assembly.GetExecutingAssembly().Location;
