@@ -13,7 +13,6 @@ namespace DriveClient
         private readonly ClientSettings settings;
         private readonly ServerSession server;
         public const string TeamFolders = "Team Folders";
-        public readonly string MyFiles;
         /// <summary>
         /// Each local folder of the mount and the server folder it mirrors.
         /// </summary>
@@ -27,8 +26,7 @@ namespace DriveClient
             // language's first two letters); English, and a language they don't hold, keep "My Files".
             string translated = settings.Language == "english" ? null : new ResourceManager("CloudDriveShellExt.Translations.Translation",
                 typeof(CloudDriveShellExt.ComReg).Assembly).GetString("myfiles" + settings.Language.Substring(0, 2));
-            MyFiles = Path.Combine(settings.Mount, translated ?? "My Files");
-            roots[MyFiles] = "/" + settings.User;
+            roots[Path.Combine(settings.Mount, translated ?? "My Files")] = "/" + settings.User;
             if (settings.TeamFolderUser != "")
             {
                 roots[Path.Combine(settings.Mount, TeamFolders)] = "/" + settings.TeamFolderUser;

@@ -116,12 +116,11 @@ namespace OfficeHelper.Tests
                 OfficeFile file = host.Open(drive.Doc("Minutes.docx"));
                 RadCollapsiblePanel versions = Host.All(host.Pane).OfType<RadCollapsiblePanel>().Single(p => p.HeaderText == "Versions");
                 string mine = string.Format(ZENLANIX.Common.Translator.Translate.GetString("versioninfotext"), "You", "");
-                foreach (string text in new[] { "Second draft", "Third draft" })
+                for (int shown = 1; shown <= 2; shown++)
                 {
-                    file.Text = text;
+                    file.Text = "Draft " + (shown + 1);
                     file.Save();
                     drive.Sync();
-                    int shown = text == "Second draft" ? 1 : 2;
                     Host.Pump(() => host.Labels.Any(l => l.Split('\n').Count(line => line.StartsWith(mine)) == shown));
                     // The section keeps its height over the pane's refreshes: the header and each version line.
                     int height = versions.Height;
