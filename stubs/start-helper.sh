@@ -3,8 +3,10 @@
 # the CloudServer stand-ins it works with:
 #   stubs/start-helper.sh word|excel|powerpoint
 # The CloudServer listens on 127.0.0.1:$PORT (8092) with the users alice and bob (password "secret"),
-# the group Sales (alice, bob), and keeps its files in $DATA (/tmp/cloudserver-helper). The Drive
-# client is logged in as alice and keeps her files in $MOUNT/My Files (/tmp/drive-helper); it locks
+# the group Sales (alice, bob), and the team folder user team, whose folder (Plan.docx, .xlsx and .pptx
+# in Projects) is shared with alice; it keeps its files in $DATA (/tmp/cloudserver-helper). The Drive
+# client is logged in as alice and keeps her files in $MOUNT/My Files (/tmp/drive-helper) and team's in
+# $MOUNT/Team Folders; it locks
 # a document the add-in opens when LOCK=1 (the default). Documents outside its folder: /tmp/not-in-drive. Type "sync" lines into $MOUNT.in
 # (echo sync > /tmp/drive-helper.in) to upload saved documents. Everything stops with the host window.
 set -euo pipefail
@@ -26,14 +28,20 @@ mkdir -p "$data/storage/alice/Documents" "$outside"
 [ -e "$data/storage/alice/Documents/Budget.xlsx" ] || printf 'Item;Amount\nRent;1200\n' > "$data/storage/alice/Documents/Budget.xlsx"
 [ -e "$data/storage/alice/Documents/Slides.pptx" ] || printf 'Slide 1: Welcome\n' > "$data/storage/alice/Documents/Slides.pptx"
 for f in Notes.docx Notes.xlsx Notes.pptx; do [ -e "$outside/$f" ] || printf 'Not in the Drive folder\n' > "$outside/$f"; done
+mkdir -p "$data/storage/team/Projects"
+for f in Plan.docx Plan.xlsx Plan.pptx; do [ -e "$data/storage/team/Projects/$f" ] || printf 'Team plan\n' > "$data/storage/team/Projects/$f"; done
 
-mono "$out/bin/CloudServer/debug/CloudServer.exe" --port "$port" --data "$data" --user alice:secret --user bob:secret --group Sales:alice,bob &
+mono "$out/bin/CloudServer/debug/CloudServer.exe" --port "$port" --data "$data" --user alice:secret --user bob:secret --user team:secret --group Sales:alice,bob &
 pids=$!
 trap 'kill $pids 2>/dev/null; rm -f "$mount.in"' EXIT
 sleep 2
+# The team folder user shares its folder with alice (again on a later start: the server keeps the share).
+curl -s -c "$data/team.cookies" -d "userid=team&password=secret" "http://127.0.0.1:$port/core/loginguest" > /dev/null
+share=$(curl -s -b "$data/team.cookies" -d "sharelocation=/team" "http://127.0.0.1:$port/app/websharepro/quickshare" | sed -n 's:.*<shareid>\([^<]*\)</shareid>.*:\1:p')
+curl -s -b "$data/team.cookies" -d "shareid=$share&userid=alice" "http://127.0.0.1:$port/core/addusertoshare" > /dev/null
 rm -f "$mount.in" && mkfifo "$mount.in"
 exec 3<>"$mount.in"
-mono "$out/bin/DriveClient/debug/DriveClient.exe" "http://127.0.0.1:$port" alice secret "$mount" --lock "${LOCK:-1}" <&3 &
+mono "$out/bin/DriveClient/debug/DriveClient.exe" "http://127.0.0.1:$port" alice secret "$mount" --lock "${LOCK:-1}" --teamfolderuser team <&3 &
 pids="$pids $!"
 sleep 3
 display=""

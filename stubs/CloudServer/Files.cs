@@ -33,11 +33,14 @@ namespace CloudServer
 
         /// <summary>
         /// "/alice/docs/a.docx" form: leading '/', no trailing '/', "" for the root; null when a
-        /// part is "." or "..".
+        /// part is "." or "..". "/SHARED/&lt;owner&gt;/..." (how 003 names what it reaches through a
+        /// share or the team folder) is the item "/&lt;owner&gt;/...".
         /// </summary>
         private static string Normalize(string path)
         {
             string[] parts = (path ?? "").Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length > 1 && parts[0] == "SHARED")
+                parts = parts.Skip(1).ToArray();
             if (parts.Any(p => p == "." || p == ".."))
                 return null;
             return parts.Length == 0 ? "" : "/" + string.Join("/", parts);

@@ -51,7 +51,7 @@ namespace DriveClient
             return null;
         }
 
-        private string LocalPath(string remotePath)
+        public string LocalPath(string remotePath)
         {
             KeyValuePair<string, string> root = roots.First(r => remotePath == r.Value || remotePath.StartsWith(r.Value + "/"));
             return root.Key + remotePath.Substring(root.Value.Length).Replace('/', Path.DirectorySeparatorChar);

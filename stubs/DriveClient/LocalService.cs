@@ -99,6 +99,9 @@ namespace DriveClient
                     DataTable info = props.Tables["entry"];
                     return info != null ? string.Join(", ", info.Columns.Cast<DataColumn>().Select(c => c.ColumnName + "=" + info.Rows[0][c])) : "no properties: " + props.Tables[0].Rows[0]["message"];
                 case "getdlink":
+                    // A folder's link is the server's listing of it.
+                    if (Directory.Exists(folder.LocalPath(remotePath)))
+                        return "direct link " + server.Url + "/core/getfilelist?path=" + Uri.EscapeDataString(remotePath);
                     return "direct link " + server.Url + "/core/downloadfile?filepath=" + Uri.EscapeDataString(remotePath) + "&filename=" + Uri.EscapeDataString(remotePath.Substring(remotePath.LastIndexOf('/') + 1));
                 default:
                     int found = server.List(remotePath).Count();

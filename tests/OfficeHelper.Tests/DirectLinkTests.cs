@@ -8,7 +8,7 @@ using Xunit;
 namespace OfficeHelper.Tests
 {
     /// <summary>
-    /// 006's direct link on a file of the client's team folders, as ExplorerHost asks for it. It is
+    /// 006's direct link on a file and a folder of the client's team folders, as ExplorerHost asks for it. It is
     /// here because this project's fixture runs the Drive client and the CloudServer.
     /// </summary>
     [Collection("drive")]
@@ -22,7 +22,7 @@ namespace OfficeHelper.Tests
         }
 
         [Fact]
-        public void DirectLinkDownloadsATeamFolderFileAndIsRefusedOutsideTheClientsFolders()
+        public void DirectLinkDownloadsATeamFolderFileListsItsFolderAndIsRefusedOutsideTheClientsFolders()
         {
             Assert.True(File.Exists(Path.Combine(drive.Mount, "Team Folders", "Projects", "Plan.txt")));
             RegisterExtensionFile extension = new RegisterExtensionFile();
@@ -34,6 +34,12 @@ namespace OfficeHelper.Tests
             string link = drive.ClientSays("getdlink").Split(new[] { ": direct link " }, StringSplitOptions.None)[1];
             Assert.Equal("Ship in May", drive.As("alice").DownloadString(link));
             Assert.EndsWith("Not a request of this client, or not a path in its folder", drive.ClientSays("getdlink"));
+
+            // A folder's link lists it.
+            RegisterExttensionDir folderMenu = new RegisterExttensionDir();
+            folderMenu.InvokeCommand(folderMenu.QueryContextMenu(drive.Mount + "\\Team Folders\\Projects").Items[1].SubMenu.Items.Single(i => i.Caption == "Get direct link"));
+            link = drive.ClientSays("getdlink").Split(new[] { ": direct link " }, StringSplitOptions.None)[1];
+            Assert.Contains("<name>Plan.txt</name>", drive.As("alice").DownloadString(link));
         }
     }
 }

@@ -32,6 +32,7 @@ namespace OfficeHelper.Tests
             foreach (string name in Documents) File.WriteAllText(Path.Combine(storage, name), "First draft of " + name);
             Directory.CreateDirectory(Path.Combine(temp, "data", "storage", "team", "Projects"));
             File.WriteAllText(Path.Combine(temp, "data", "storage", "team", "Projects", "Plan.txt"), "Ship in May");
+            File.WriteAllText(Path.Combine(temp, "data", "storage", "team", "Projects", "Roadmap.docx"), "Roadmap of the team");
             Outside = Path.Combine(temp, "elsewhere", "Notes.docx");
             Directory.CreateDirectory(Path.GetDirectoryName(Outside));
             File.WriteAllText(Outside, "Not in the Drive folder");

@@ -50,6 +50,16 @@ namespace OfficeHelper.Tests
         }
 
         [Fact]
+        public void ATeamFoldersDocumentShowsItsFileInfo()
+        {
+            using (var host = new Host(ADXOfficeHostApp.ohaWord))
+            {
+                host.Open(Path.Combine(drive.Mount, "Team Folders", "Projects", "Roadmap.docx"));
+                Assert.Contains("/Team Folders/Projects/Roadmap.docx", host.Labels.Single(l => l.Contains("<html>")));
+            }
+        }
+
+        [Fact]
         public void LockSwitchesAndTimersFollowTheServer()
         {
             using (var host = new Host(ADXOfficeHostApp.ohaExcel))
