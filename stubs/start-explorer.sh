@@ -30,11 +30,8 @@ mkdir -p "$DEMO/Drive"
 trap 'kill $(jobs -p) 2>/dev/null' EXIT
 mono "$BIN/CloudServer/debug/CloudServer.exe" --port "$SERVER_PORT" --data "$DEMO/server" --user alice:secret --user team:secret > "$DEMO/cloudserver.log" 2>&1 &
 until (exec 3<>"/dev/tcp/127.0.0.1/$SERVER_PORT") 2>/dev/null; do sleep 0.5; done
-# The team folder user shares its folder with alice (again on a later start: the server keeps the share).
 SERVER=http://127.0.0.1:$SERVER_PORT
-curl -s -c "$DEMO/team.cookies" -d "userid=team&password=secret" "$SERVER/core/loginguest" > /dev/null
-share=$(curl -s -b "$DEMO/team.cookies" -d "sharelocation=/team" "$SERVER/app/websharepro/quickshare" | sed -n 's:.*<shareid>\([^<]*\)</shareid>.*:\1:p')
-curl -s -b "$DEMO/team.cookies" -d "shareid=$share&userid=alice" "$SERVER/core/addusertoshare" > /dev/null
+stubs/share-team-folder.sh "$SERVER" "$DEMO/team.cookies"
 if [ -z "$DISPLAY" ]; then
     screen=77
     while [ -e "/tmp/.X11-unix/X$screen" ]; do screen=$((screen + 1)); done

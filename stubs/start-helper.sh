@@ -35,10 +35,7 @@ mono "$out/bin/CloudServer/debug/CloudServer.exe" --port "$port" --data "$data" 
 pids=$!
 trap 'kill $pids 2>/dev/null; rm -f "$mount.in"' EXIT
 sleep 2
-# The team folder user shares its folder with alice (again on a later start: the server keeps the share).
-curl -s -c "$data/team.cookies" -d "userid=team&password=secret" "http://127.0.0.1:$port/core/loginguest" > /dev/null
-share=$(curl -s -b "$data/team.cookies" -d "sharelocation=/team" "http://127.0.0.1:$port/app/websharepro/quickshare" | sed -n 's:.*<shareid>\([^<]*\)</shareid>.*:\1:p')
-curl -s -b "$data/team.cookies" -d "shareid=$share&userid=alice" "http://127.0.0.1:$port/core/addusertoshare" > /dev/null
+stubs/share-team-folder.sh "http://127.0.0.1:$port" "$data/team.cookies"
 rm -f "$mount.in" && mkfifo "$mount.in"
 exec 3<>"$mount.in"
 mono "$out/bin/DriveClient/debug/DriveClient.exe" "http://127.0.0.1:$port" alice secret "$mount" --lock "${LOCK:-1}" --teamfolderuser team <&3 &
