@@ -188,6 +188,8 @@ namespace CloudServer
             response.StatusCode = status;
             response.ContentType = contentType;
             response.ContentLength64 = body.Length;
+            // Mono's listener drops a kept-alive connection after 15 s idle; one closed as a caller reuses it loses that request.
+            response.KeepAlive = false;
             response.OutputStream.Write(body, 0, body.Length);
             response.Close();
         }

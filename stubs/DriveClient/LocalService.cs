@@ -77,6 +77,8 @@ namespace DriveClient
             }
             byte[] body = Encoding.UTF8.GetBytes(reply);
             context.Response.StatusCode = status;
+            // Mono's listener drops a kept-alive connection after 15 s idle; one closed as a caller reuses it loses that request.
+            context.Response.KeepAlive = false;
             context.Response.ContentType = "text/plain; charset=utf-8";
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
