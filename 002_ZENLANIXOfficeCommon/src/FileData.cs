@@ -29,19 +29,21 @@ namespace ZENLANIX.Office.Common
                     cmd.Parameters.Add(new SQLiteParameter("@name", fd.FileName));
                     cmd.Parameters.Add(new SQLiteParameter("@localpath", fd.LocalPath));
                     cmd.Parameters.Add(new SQLiteParameter("@remotepath", fd.RemotePath));
-                    // apptype is always stored as "word", whatever fd.AppType holds.
-                    cmd.Parameters.Add(new SQLiteParameter("@apptype", "word"));
+                    cmd.Parameters.Add(new SQLiteParameter("@apptype", fd.AppType));
                     // Stored in the current culture's format; GetFileDetail parses it back with
                     // Convert.ToDateTime under the same culture.
                     cmd.Parameters.Add(new SQLiteParameter("@timestamp", DateTime.Now.ToString()));
                     cmd.Parameters.Add(new SQLiteParameter("@locked", locked));
                     cmd.ExecuteNonQuery();
                 }
-                SqlConn.Close();
             }
             catch (Exception e)
             {
                 Logger.LogError(e.Message);
+            }
+            finally
+            {
+                if (SqlConn != null) SqlConn.Close();
             }
         }
 
@@ -76,13 +78,16 @@ namespace ZENLANIX.Office.Common
                         }
                     }
                 }
-                SqlConn.Close();
                 return fd;
             }
             catch (Exception e)
             {
                 Logger.LogError(e.Message);
                 return new FileDetail();
+            }
+            finally
+            {
+                if (SqlConn != null) SqlConn.Close();
             }
         }
 
@@ -120,11 +125,14 @@ namespace ZENLANIX.Office.Common
                     }
                     cmd.ExecuteNonQuery();
                 }
-                SqlConn.Close();
             }
             catch (Exception e)
             {
                 Logger.LogError("DeleteUnusedFileRecords Error. " + e.Message);
+            }
+            finally
+            {
+                if (SqlConn != null) SqlConn.Close();
             }
         }
 
@@ -135,12 +143,18 @@ namespace ZENLANIX.Office.Common
                 SqlConn.Open();
                 // The unique constraint on localpath is what makes upsertFile replace rather than
                 // duplicate.
-                new SQLiteCommand("CREATE TABLE IF NOT EXISTS files(id integer primary key, name text, localpath text unique, remotepath text, apptype text, timestamp text, locked text)", SqlConn).ExecuteNonQuery();
-                SqlConn.Close();
+                using (SQLiteCommand cmd = new SQLiteCommand("CREATE TABLE IF NOT EXISTS files(id integer primary key, name text, localpath text unique, remotepath text, apptype text, timestamp text, locked text)", SqlConn))
+                {
+                    cmd.ExecuteNonQuery();
+                }
             }
             catch(Exception e)
             {
                 Logger.LogError(e.Message);
+            }
+            finally
+            {
+                if (SqlConn != null) SqlConn.Close();
             }
             return ;
         }

@@ -117,12 +117,18 @@ namespace ZENLANIX.Office.Common
             try
             {
                 SqlConn.Open();
-                new SQLiteCommand("CREATE TABLE IF NOT EXISTS keystore(key text primary key, value text)", SqlConn).ExecuteNonQuery();
-                SqlConn.Close();
+                using (SQLiteCommand cmd = new SQLiteCommand("CREATE TABLE IF NOT EXISTS keystore(key text primary key, value text)", SqlConn))
+                {
+                    cmd.ExecuteNonQuery();
+                }
             }
             catch (Exception e)
             {
                 Logger.LogError(e.Message);
+            }
+            finally
+            {
+                if (SqlConn != null) SqlConn.Close();
             }
             return;
         }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Xunit;
 using ZENLANIX.Office.Common;
 
@@ -32,6 +35,7 @@ namespace Common.Tests
             Assert.Equal("/alice/docs/a.docx", detail.RemotePath);
             Assert.True(detail.Locked);
             Assert.Equal("/alice/b.xlsx", new FileData().GetFileDetail(gone + "\\b.xlsx").RemotePath);
+            Assert.Equal("excel", new FileData().GetFileDetail(gone + "\\b.xlsx").AppType);
 
             Directory.Delete(gone, true);
             new FileData().CleanFileRecords(Utility.GetDirectoriesInTempFolder());
@@ -39,6 +43,44 @@ namespace Common.Tests
             Assert.Equal("/alice/docs/a.docx", new FileData().GetFileDetail(kept + "\\a.docx").RemotePath);
             Assert.Equal("", new FileData().GetFileDetail(gone + "\\b.xlsx").RemotePath);
             Assert.Equal("", new FileData().GetFileDetail("/nowhere/c.pptx").RemotePath);
+        }
+
+        [Fact]
+        public void FileRecordCallsThatFailLeaveTheStoreUsable()
+        {
+            string local = Utility.GetDownloadPath(Guid.NewGuid().ToString()) + "\\c.pptx";
+            FileData writer = new FileData();
+            FileData cleaner = new FileData();
+            using (SQLiteConnection other = new SQLiteConnection("Data Source=" + Utility.GetDataFolder() + "\\storagedb.sqlite;Version=3;"))
+            {
+                // While another connection holds the database, the insert and the delete fail.
+                other.Open();
+                using (SQLiteCommand begin = new SQLiteCommand("BEGIN EXCLUSIVE", other))
+                    begin.ExecuteNonQuery();
+                writer.upsertFile(new FileDetail(local, "/alice/c.pptx", "c.pptx", "powerpoint", DateTime.Now, false));
+                cleaner.CleanFileRecords(new List<string>());
+            }
+            writer.upsertFile(new FileDetail(local, "/alice/c.pptx", "c.pptx", "powerpoint", DateTime.Now, false));
+            Assert.Equal("/alice/c.pptx", new FileData().GetFileDetail(local).RemotePath);
+            cleaner.CleanFileRecords(new List<string> { Utility.GetDownloadPath(Guid.NewGuid().ToString()) });
+            Assert.Equal("", new FileData().GetFileDetail(local).RemotePath);
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                // Written under one regional format and read under another, the timestamp no
+                // longer parses.
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("ko-KR");
+                writer.upsertFile(new FileDetail(local, "/alice/c.pptx", "c.pptx", "powerpoint", DateTime.Now, false));
+                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+                Assert.Equal("", writer.GetFileDetail(local).RemotePath);
+                writer.upsertFile(new FileDetail(local, "/alice/docs/c.pptx", "c.pptx", "powerpoint", DateTime.Now, false));
+                Assert.Equal("/alice/docs/c.pptx", new FileData().GetFileDetail(local).RemotePath);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
