@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Xml.Serialization;
 using System.Xml;
 
@@ -265,20 +266,20 @@ namespace ZENLANIX.Office.Common
         public String toXML()
         {
             String strXML = "<Settings>" +
-                "<Username>" + this.Username + "</Username>" +
-                "<Password>" + this.Password + "</Password>" +
-                "<Domain>" + this.Domain + "</Domain>" +
-                "<UploadPath>" + this.UploadPath + "</UploadPath>" +
-                "<CookieString>" + this.CookieString + "</CookieString>" +
-                "<ShareMethod>" + this.ShareMethod + "</ShareMethod>" +
-                "<MessageNote><![CDATA[" + this.MessageNote + "]]></MessageNote>" +
-                "<ProxyServer>" + this.ProxyServer + "</ProxyServer>" +
-                "<ProxyUsername>" + this.ProxyUsername + "</ProxyUsername>" +
-                "<ProxyPassword>" + this.ProxyPassword + "</ProxyPassword>" +
-                "<ProxyPort>" + this.ProxyPort + "</ProxyPort>" +
-                "<ProxySupport>" + this.ProxySupport + "</ProxySupport>" +
-                "<InsertionPoint>" + this.InsertionPoint + "</InsertionPoint>" +
-                "<IgnoreSSLErrors>" + this.IgnoreSSLErrors + "</IgnoreSSLErrors>" +
+                "<Username>" + SecurityElement.Escape(this.Username) + "</Username>" +
+                "<Password>" + SecurityElement.Escape(this.Password) + "</Password>" +
+                "<Domain>" + SecurityElement.Escape(this.Domain) + "</Domain>" +
+                "<UploadPath>" + SecurityElement.Escape(this.UploadPath) + "</UploadPath>" +
+                "<CookieString>" + SecurityElement.Escape(this.CookieString) + "</CookieString>" +
+                "<ShareMethod>" + SecurityElement.Escape(this.ShareMethod) + "</ShareMethod>" +
+                "<MessageNote><![CDATA[" + this.MessageNote.Replace("]]>", "]]]]><![CDATA[>") + "]]></MessageNote>" +
+                "<ProxyServer>" + SecurityElement.Escape(this.ProxyServer) + "</ProxyServer>" +
+                "<ProxyUsername>" + SecurityElement.Escape(this.ProxyUsername) + "</ProxyUsername>" +
+                "<ProxyPassword>" + SecurityElement.Escape(this.ProxyPassword) + "</ProxyPassword>" +
+                "<ProxyPort>" + SecurityElement.Escape(this.ProxyPort) + "</ProxyPort>" +
+                "<ProxySupport>" + SecurityElement.Escape(this.ProxySupport) + "</ProxySupport>" +
+                "<InsertionPoint>" + SecurityElement.Escape(this.InsertionPoint) + "</InsertionPoint>" +
+                "<IgnoreSSLErrors>" + SecurityElement.Escape(this.IgnoreSSLErrors) + "</IgnoreSSLErrors>" +
                 "</Settings>";
 
             return strXML;

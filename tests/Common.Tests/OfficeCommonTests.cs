@@ -124,12 +124,14 @@ namespace Common.Tests
             settings.Domain = "http://localhost:8090";
             settings.Username = StringCipher.Encrypt("alice");
             settings.MessageNote = "Regards & thanks";
+            settings.UploadPath = "/alice/R&D";
             Utility.SaveSettings(settings);
 
             Settings read = Utility.ReadSettings();
             Assert.Equal("http://localhost:8090", read.Domain);
             Assert.Equal("alice", StringCipher.Decrypt(read.Username));
             Assert.Equal("Regards & thanks", read.MessageNote);
+            Assert.Equal("/alice/R&D", read.UploadPath);
 
             Utility.DeleteSettings();
             Assert.Equal("", Utility.ReadSettings().Domain);
