@@ -403,7 +403,8 @@ namespace ZENLANIX.Office.Common
         }
         /// <summary>
         /// Returns "0" when unlocked, "locked:owner:readlock" when locked, and "" when the reply is
-        /// not valid XML. It also resets STATICURL and the shared cookies from the stored settings.
+        /// not valid XML or lacks the lock info. It also resets STATICURL and the shared cookies from
+        /// the stored settings.
         /// </summary>
         public static String FileLockInfo(string remotefilePath)
         {
@@ -437,6 +438,7 @@ namespace ZENLANIX.Office.Common
                 catch (Exception e)
                 {
                     Logger.LogError("FileLockInfo error: " + e.Message);
+                    return resultString;
                 }
 
                 if (result == "0")

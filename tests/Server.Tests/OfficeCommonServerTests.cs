@@ -135,6 +135,10 @@ namespace Server.Tests
             string message;
             Assert.True(Utility.parseCommand(Post("/core/lock", "path", remote, "readlock", "1"), out message), message);
             Assert.Equal("1:alice:1", HttpManager.FileLockInfo(remote));
+            // A reply without the lock info, here once the session has ended, is no answer.
+            Post("/core/locksession");
+            Assert.Equal("", HttpManager.FileLockInfo(remote));
+            Login("alice", "secret");
             Assert.True(Utility.parseCommand(Post("/core/unlock", "path", remote), out message), message);
             Assert.Equal("0", HttpManager.FileLockInfo(remote));
         }
