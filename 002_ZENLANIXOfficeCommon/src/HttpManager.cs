@@ -191,18 +191,17 @@ namespace ZENLANIX.Office.Common
                 stream = new FileStream(sourcefilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 int chunksize = 20000000;
-                // Offsets are int, so files past about 2 GB overflow the offset arithmetic.
                 int chunkcount = (int)Math.Ceiling(((double)(stream.Length) / chunksize));
 
                 for (int i = 0; i < chunkcount; ++i)
                 {
                     int complete = 0;
-                    int offset = i * chunksize;
+                    long offset = (long)i * chunksize;
 
-                    int endoffset = offset + chunksize;
+                    long endoffset = offset + chunksize;
                     if ((offset + chunksize) >= stream.Length)
                     {
-                        endoffset = (int)stream.Length;
+                        endoffset = stream.Length;
                         complete = 1;
                     }
 
@@ -240,7 +239,7 @@ namespace ZENLANIX.Office.Common
         /// Sends one chunk as a multipart body: form header, raw bytes, closing boundary. The
         /// server must reply exactly "OK" for success.
         /// </summary>
-        public static bool chunkUpload(string uploadUrl, string sourcefilePath, int complete, int offset, byte[] buffer, ref string message)
+        public static bool chunkUpload(string uploadUrl, string sourcefilePath, int complete, long offset, byte[] buffer, ref string message)
         {
             message = "";
             try
