@@ -102,13 +102,13 @@ namespace FC_OfficeHelper_AddIn
         }
 
 
-        public void ShutDown()
+        public async void ShutDown()
         {
             ValidateCerts();
 
             if (Utility.IsEmpty(Setting.CookieString))
             {
-                LoginAsync();
+                await LoginAsync();
             }
 
             ReleaseLockSettings();
@@ -116,7 +116,7 @@ namespace FC_OfficeHelper_AddIn
 
 
         static bool m_alreadyLockedBySameUser = false;
-        public async void LoginAsync()
+        public async Task LoginAsync()
         {
             ValidateCerts();
 
@@ -157,7 +157,10 @@ namespace FC_OfficeHelper_AddIn
         {
             ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, sslPolicyErrors) =>
             {
-                if(Setting.Ssl.IgnoreSSLErrors == true) return true;
+                // The setting covers the connections to the server alone, not every connection of the host application.
+                HttpWebRequest request = sender as HttpWebRequest;
+                Uri server;
+                if (Setting.Ssl.IgnoreSSLErrors == true && request != null && Uri.TryCreate(Setting.ServerUrl, UriKind.Absolute, out server) && request.RequestUri.Authority == server.Authority) return true;
 
                 if (sslPolicyErrors == System.Net.Security.SslPolicyErrors.None)
                 {
@@ -260,6 +263,7 @@ namespace FC_OfficeHelper_AddIn
 
                 if (false == m_alreadyLockedBySameUser)
                 {
+                    lockedByAddin.Add(remotepath);
                     CallbackWithMessage cb = await FileOpnProxy.UnLockFileAsync(url, cookiestring, remotepath);
                     if (cb.IsComplete)
                     {
@@ -391,12 +395,19 @@ namespace FC_OfficeHelper_AddIn
             }
         }
 
-        static bool lockedByAddin = false;
+        // The remote paths whose lock this add-in takes on open: only their locks are released on close.
+        static HashSet<string> lockedByAddin = new HashSet<string>();
         public async void ReleaseLockSettings()
         {
             string url = Instance.Setting.ServerUrl;
             string cookiestring = Instance.Setting.CookieString;
             string remotepath = FileHandler.Instance.GetRemotePath();
+
+            if (false == lockedByAddin.Remove(remotepath))
+            {
+                FileHandler.Instance.SetLocalFilePath("");
+                return;
+            }
 
             CallbackWithMessage cb = await FileOpnProxy.UnLockFileAsync(url, cookiestring, remotepath);
 

@@ -1,7 +1,10 @@
 using System.IO;
+using System.Net;
+using System.Net.Security;
 using AddinExpress.MSO;
 using FC_OfficeHelper_AddIn;
 using FC_OfficeHelper_AddIn.Library;
+using OfficeStandIn;
 using Xunit;
 using ZENLANIX.Common.Schema;
 
@@ -64,15 +67,33 @@ namespace OfficeHelper.Tests
         }
 
         [Fact]
+        public void IgnoringCertificateErrorsCoversTheServerAlone()
+        {
+            var setting = new Settings { ServerUrl = "https://files.example.com:8443" };
+            setting.Ssl.IgnoreSSLErrors = true;
+            AddinController.Instance.Setting = setting;
+            AddinController.Instance.ValidateCerts();
+            try
+            {
+                Assert.True(ServicePointManager.ServerCertificateValidationCallback(WebRequest.Create("https://files.example.com:8443/core/fileinfo"), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+                Assert.False(ServicePointManager.ServerCertificateValidationCallback(WebRequest.Create("https://mail.example.org/"), null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = null;
+            }
+        }
+
+        [Fact]
         public void TheAddinLocksWhatTheClientAsksForAndLeavesTheUsersOwnLock()
         {
             drive.Post("alice", "/core/lock", "path", "/alice/Documents/Plan.docx", "readlock", "1");
             using (var host = new Host(ADXOfficeHostApp.ohaWord))
             {
-                host.Open(drive.Doc("Plan.docx"));
+                OfficeFile plan = host.Open(drive.Doc("Plan.docx"));
                 Assert.Contains("<readlock>1</readlock>", drive.LockInfo("Plan.docx"));
 
-                host.Open(drive.Doc("Draft.docx"));
+                OfficeFile draft = host.Open(drive.Doc("Draft.docx"));
                 Assert.Contains("<lockedby>alice</lockedby>", drive.LockInfo("Draft.docx"));
 
                 AddinController.Instance.Setting.RmcSetting.RmcClientDefaultLock = false;
@@ -85,6 +106,26 @@ namespace OfficeHelper.Tests
                 {
                     AddinController.Instance.Setting.RmcSetting.RmcClientDefaultLock = true;
                 }
+
+                // Closing releases the add-in's lock and leaves the user's own.
+                plan.Close();
+                draft.Close();
+                Host.Pump(() => drive.LockInfo("Draft.docx").Contains("<locked>0</locked>"));
+                Assert.Contains("<readlock>1</readlock>", drive.LockInfo("Plan.docx"));
+            }
+        }
+
+        [Fact]
+        public void ClosingWithoutASessionLogsInBeforeItUnlocks()
+        {
+            using (var host = new Host(ADXOfficeHostApp.ohaWord))
+            {
+                host.Open(drive.Doc("Minutes.docx"));
+                Assert.Contains("<lockedby>alice</lockedby>", drive.LockInfo("Minutes.docx"));
+
+                AddinController.Instance.Setting = new Settings { ServerUrl = drive.Url, Username = "alice", Password = "secret" };
+                AddinController.Instance.ShutDown();
+                Host.Pump(() => drive.LockInfo("Minutes.docx").Contains("<locked>0</locked>"));
             }
         }
     }
