@@ -43,10 +43,15 @@ namespace OfficeHelper.Tests
 
                 Assert.Equal("/My Files/Documents/Report.docx", FileHandler.Instance.GetReadableRemotePath("/alice/Documents/Report.docx"));
                 Assert.Equal("/Network Shares/Finance/Q1.xlsx", FileHandler.Instance.GetReadableRemotePath("/EXTERNAL/Finance/Q1.xlsx"));
+
+                // Without a network folder name, a path under none of the client's folders stays as it is.
+                AddinController.Instance.Setting.RmcSetting.RmcClientNetworkFolderDisplayName = "";
+                Assert.Equal("/Network Shares/Finance/Q1.xlsx", Remote(Path.Combine(drive.Mount, "Network Shares", "Finance", "Q1.xlsx")));
             }
             finally
             {
                 FileHandler.Instance.SetLocalFilePath("");
+                AddinController.Instance.Setting.RmcSetting.RmcClientNetworkFolderDisplayName = "Network Shares";
             }
         }
 
@@ -64,6 +69,13 @@ namespace OfficeHelper.Tests
             {
                 FileHandler.Instance.SetLocalFilePath("");
             }
+        }
+
+        [Fact]
+        public void WithNoDocumentOpenNoFileIsInsideTheAppFolder()
+        {
+            FileHandler.Instance.SetLocalFilePath("");
+            Assert.False(Helper.IfFileInsideAppFolder(drive.Doc("Report.docx")));
         }
 
         [Fact]

@@ -127,9 +127,8 @@ namespace FC_OfficeHelper_AddIn.Library
             }
 
             DownloadProxy downloadproxy = new DownloadProxy();
-            // The DownloadComplete handler is attached after DownloadFile is called, so the result
-            // is only seen if the download finishes after this line.
-            downloadproxy.DownloadFile(record.getFullFileName(), record.getName(), localPath);
+            // The DownloadComplete handler is attached before the download starts, so a download
+            // that ends at once is seen too.
             downloadproxy.DownloadComplete += (sender, e) =>
             {
                 if (e.Success)
@@ -154,6 +153,7 @@ namespace FC_OfficeHelper_AddIn.Library
                     AddinModule.CurrentInstance.SendMessage((int)MessageCode.DOWNLOADFILE_FAILED);
                 }
             };
+            downloadproxy.DownloadFile(record.getFullFileName(), record.getName(), localPath);
         }
 
         public void ProcessMessage(int code)
@@ -461,25 +461,24 @@ namespace FC_OfficeHelper_AddIn.Library
             string rmcNetworkDisplayName = AddinController.Instance.Setting.RmcSetting.RmcClientNetworkFolderDisplayName;
             localPathSuffix = localPathSuffix.Replace("\\", "/");
 
+            // Only the leading root folder is rewritten, so a subfolder with the same name stays.
             if (localPathSuffix.StartsWith("/My Files"))
             { //My Files
-                // Replace changes every occurrence, not only the leading one, so a subfolder with
-                // the same name is rewritten too.
-                remotePath = localPathSuffix.Replace("/My Files", "/" + userName);
+                remotePath = "/" + userName + localPathSuffix.Substring("/My Files".Length);
             }
             else if (localPathSuffix.StartsWith("/Shared with Me"))
             { //Shared with me
-                remotePath = localPathSuffix.Replace("/Shared with Me", "/SHARED");
+                remotePath = "/SHARED" + localPathSuffix.Substring("/Shared with Me".Length);
             }
-            else if (localPathSuffix.StartsWith("/" + rmcFolderDisplayName))
+            else if (rmcFolderDisplayName != string.Empty && localPathSuffix.StartsWith("/" + rmcFolderDisplayName))
             { //rmc mounted path
-                remotePath = localPathSuffix.Replace("/" + rmcFolderDisplayName, "/SHARED/" + rmcFolderLoginUserName);
+                remotePath = "/SHARED/" + rmcFolderLoginUserName + localPathSuffix.Substring(rmcFolderDisplayName.Length + 1);
             }
             else
             { //network path
                 // Anything that matches no known root is treated as a network path; if the network
                 // display name is absent, the suffix is returned unchanged.
-                remotePath = localPathSuffix.Replace("/" + rmcNetworkDisplayName, "/EXTERNAL");
+                remotePath = rmcNetworkDisplayName != string.Empty && localPathSuffix.StartsWith("/" + rmcNetworkDisplayName) ? "/EXTERNAL" + localPathSuffix.Substring(rmcNetworkDisplayName.Length + 1) : localPathSuffix;
             }
 
             Logger.LogDebug(String.Format("Remote path: {0}", remotePath));
@@ -501,22 +500,22 @@ namespace FC_OfficeHelper_AddIn.Library
             {
                 if (remotePath.StartsWith("/SHARED/" + rmcFolderLoginUserName))
                 { //rmc mounted path
-                    nativePath = remotePath.Replace("/SHARED/" + rmcFolderLoginUserName, "/" + rmcFolderDisplayName);
+                    nativePath = "/" + rmcFolderDisplayName + remotePath.Substring(("/SHARED/" + rmcFolderLoginUserName).Length);
                 }
                 else
                 { //shared with me
-                    nativePath = remotePath.Replace("/SHARED", "/Shared with Me");
+                    nativePath = "/Shared with Me" + remotePath.Substring("/SHARED".Length);
                 }
             }
             else if (remotePath.StartsWith("/EXTERNAL"))
             { //network path
-                nativePath = remotePath.Replace("/EXTERNAL", "/" + rmcNetworkDisplayName);
+                nativePath = "/" + rmcNetworkDisplayName + remotePath.Substring("/EXTERNAL".Length);
             }
-            else
+            else if (remotePath.StartsWith("/" + userName))
             { //User Files
-                // A path under no known root falls through here and has the first matching
-                // "/userName" text replaced anywhere in it.
-                nativePath = remotePath.Replace("/" + userName, "/My Files");
+                // Only the leading "/userName" is shown as My Files; a path under no known root
+                // stays as it is.
+                nativePath = "/My Files" + remotePath.Substring(userName.Length + 1);
             }
 
             return nativePath;

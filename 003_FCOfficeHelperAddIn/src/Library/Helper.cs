@@ -174,10 +174,11 @@ namespace FC_OfficeHelper_AddIn.Library
         /// </summary>
         public static bool IfFileInsideAppFolder(string filePath)
         {
-            if (string.IsNullOrEmpty(filePath)) return false;
+            string docLocalPath = FileHandler.Instance.getLocalFilePath();
+            if (string.IsNullOrEmpty(filePath) || string.IsNullOrEmpty(docLocalPath)) return false;
 
             var localPathInfo = new FileInfo(filePath);
-            var docLocalPathInfo = new FileInfo(FileHandler.Instance.getLocalFilePath());
+            var docLocalPathInfo = new FileInfo(docLocalPath);
             var localPathRoot = Path.GetPathRoot(localPathInfo.FullName);
             var docLocalPathRoot = Path.GetPathRoot(docLocalPathInfo.FullName);
 
