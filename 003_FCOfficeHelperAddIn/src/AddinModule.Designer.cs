@@ -848,6 +848,8 @@ namespace FC_OfficeHelper_AddIn {
         {
             if( disposing )
             {
+                Microsoft.Win32.SystemEvents.PowerModeChanged -= new Microsoft.Win32.PowerModeChangedEventHandler(OnPowerModeChanged);
+                Microsoft.Win32.SystemEvents.SessionEnding -= new Microsoft.Win32.SessionEndingEventHandler(OnSessionEnding);
                 if (components != null) 
                 {
                     components.Dispose();

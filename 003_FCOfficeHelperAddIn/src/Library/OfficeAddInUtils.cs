@@ -107,7 +107,7 @@ namespace FC_OfficeHelper_AddIn.Library
             if (tmp != null) {
                 m_ItemList.TryRemove(key, out tmp);
             }
-            m_ItemList.TryAdd(item.Code, item);
+            m_ItemList[item.Code] = item;
         }
 
         public MessageItem Get(int code)
