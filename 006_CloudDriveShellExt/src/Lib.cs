@@ -104,8 +104,9 @@ namespace CloudDriveShellExt
             bool ret = false;
             string longpath = path.ToLower();
             string mount = (getMountPoint() + "\\").ToLower();
-            // Parent folder: for "d:\drive\a.txt" this is "d:\drive", which is not a root.
-            string folder = Path.GetDirectoryName(longpath);
+            // Parent folder: for "d:\drive\a.txt" this is "d:\drive", which is not a root. A drive
+            // root has none, and stands for itself.
+            string folder = Path.GetDirectoryName(longpath) ?? longpath;
 
             DirectoryInfo shortDir = new DirectoryInfo(folder);
             if (shortDir.FullName != shortDir.Root.FullName &&  longpath.StartsWith(mount))
@@ -212,8 +213,11 @@ namespace CloudDriveShellExt
                 WebRequest request = WebRequest.Create(url);
                 // Milliseconds, so the call can block for up to 20 seconds.
                 request.Timeout = 20000;
-                WebResponse response = request.GetResponse();
-                string strResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    string strResult = reader.ReadToEnd();
+                }
             }
             catch (WebException wex)
             {
@@ -227,6 +231,7 @@ namespace CloudDriveShellExt
                     {
                         SimpleLogger.LogError("Request Response: Unexpected HTTP Status Code for " + path + " with Exception " + wex.Message);
                     }
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -249,8 +254,11 @@ namespace CloudDriveShellExt
                 SimpleLogger.LogDebug("Request: " + url + "\n");
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = 20000;
-                WebResponse response = request.GetResponse();
-                string strResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    string strResult = reader.ReadToEnd();
+                }
             }
             catch (WebException wex)
             {
@@ -264,6 +272,7 @@ namespace CloudDriveShellExt
                     {
                         SimpleLogger.LogError("Request Response: Unexpected HTTP Status Code for " + path + " with Exception " + wex.Message);
                     }
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -285,8 +294,11 @@ namespace CloudDriveShellExt
                 SimpleLogger.LogDebug("Request: " + url + "\n");
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = 20000;
-                WebResponse response = request.GetResponse();
-                string strResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    string strResult = reader.ReadToEnd();
+                }
             }
             catch (WebException wex)
             {
@@ -300,6 +312,7 @@ namespace CloudDriveShellExt
                     {
                         SimpleLogger.LogError("Request Response: Unexpected HTTP Status Code for " + path + " with Exception " + wex.Message);
                     }
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -323,8 +336,11 @@ namespace CloudDriveShellExt
                 SimpleLogger.LogDebug("Request: " + url + "\n");
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = 20000;
-                WebResponse response = request.GetResponse();
-                string strResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    string strResult = reader.ReadToEnd();
+                }
             }
             catch (WebException wex)
             {
@@ -338,6 +354,7 @@ namespace CloudDriveShellExt
                     {
                         SimpleLogger.LogError("Request Response: Unexpected HTTP Status Code for " + path + " with Exception " + wex.Message);
                     }
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -361,8 +378,11 @@ namespace CloudDriveShellExt
             {
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = 20000;
-                WebResponse response = request.GetResponse();
-                strResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    strResult = reader.ReadToEnd();
+                }
             }
             catch (WebException wex)
             {
@@ -372,6 +392,7 @@ namespace CloudDriveShellExt
                     {
                         SimpleLogger.LogError("Request Response: 404 Not Found for " + path + " with Exception " + wex.Message);
                     }
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -401,8 +422,11 @@ namespace CloudDriveShellExt
             {
                 WebRequest request = WebRequest.Create(url);
                 request.Timeout = 20000;
-                WebResponse response = request.GetResponse();
-                strResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    strResult = reader.ReadToEnd();
+                }
             }
             catch (WebException wex)
             {
@@ -416,6 +440,7 @@ namespace CloudDriveShellExt
                     {
                         SimpleLogger.LogError("Request Response: Unexpected HTTP Status Code for " + path + " with Exception " + wex.Message);
                     }
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -425,6 +450,14 @@ namespace CloudDriveShellExt
             }
 
             DataSet dsreply = new DataSet();
+            try
+            {
+                dsreply.ReadXml(new StringReader(strResult));
+            }
+            catch (System.Xml.XmlException)
+            {
+                // Not XML: logged below as an unexpected response.
+            }
 
             if ((dsreply.Tables.Count > 0) && (dsreply.Tables[0].Rows.Count > 0))
             {

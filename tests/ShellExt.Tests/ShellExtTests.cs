@@ -215,6 +215,17 @@ namespace ShellExt.Tests
             Assert.True(Utility.PathContainsMountPoint(Under("Sub\\A.TXT").ToUpperInvariant()));
             Assert.False(Utility.PathContainsMountPoint(mount));
             Assert.False(Utility.PathContainsMountPoint(mount + "x\\a.txt"));
+            Assert.False(Utility.PathContainsMountPoint(Path.GetPathRoot(mount)));
+        }
+
+        [Fact]
+        public void LockAndUnlockGiveTheClientsResult()
+        {
+            string file = Under("Team\\a.txt");
+            statuses[file] = "<commands><command><type>lock</type><result>1</result></command></commands>";
+            Assert.Equal("1", new WebServer().lockUnlockFile(file, true));
+            Assert.Equal("1", new WebServer().lockUnlockFile(file, false));
+            Assert.Equal(new[] { "/lock " + file, "/unlock " + file }, requests);
         }
 
         [Fact]
