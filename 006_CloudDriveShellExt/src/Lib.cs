@@ -37,7 +37,7 @@ namespace CloudDriveShellExt
         {
             try
             {
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive");
+                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive"))
                 if (regKey != null)
                 {
                     Object locationObject = regKey.GetValue("location");
@@ -73,7 +73,7 @@ namespace CloudDriveShellExt
             try
             {
 
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive");
+                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive"))
                 if (regKey != null)
                 {
 
@@ -133,7 +133,7 @@ namespace CloudDriveShellExt
             try
             {
                 string portName;
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive");
+                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive"))
                 if (regKey != null)
                 {
                     Object uimodeObj = regKey.GetValue("uimode");
@@ -167,7 +167,7 @@ namespace CloudDriveShellExt
         {
             try
             {
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive");
+                using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\LordaNix\\FileCloudDrive"))
                 if (regKey != null)
                 {
                     Object productName = regKey.GetValue("productname");

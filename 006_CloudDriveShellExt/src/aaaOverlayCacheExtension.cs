@@ -37,14 +37,15 @@ namespace CloudDriveShellExt
         }
 
         /// <summary>
-        /// Case-sensitive prefix match with no trailing separator. Each call does a registry read
-        /// and a blocking HTTP request.
+        /// Case-insensitive prefix match on the mount with a trailing backslash, as
+        /// Utility.PathContainsMountPoint does. Each call does a registry read and a blocking HTTP
+        /// request.
         /// </summary>
         private string getStatus(string path)
         {
             string syncstatus = "none";
             string mountpoint = Utility.getMountPoint();
-            if (mountpoint != "" && path.StartsWith(mountpoint))
+            if (mountpoint != "" && path.ToLower().StartsWith((mountpoint + "\\").ToLower()))
             {
                 WebServer w = new WebServer();
 
