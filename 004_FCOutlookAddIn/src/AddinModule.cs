@@ -489,7 +489,7 @@ namespace FC_Outlook_AddIn
             else
             {
                 MessageQueue.Instance.Add(new MessageItem((int)AddinModule.MessageCode.UPLOAD_FAILED,
-                    Translate.GetString(String.Format("File Upload {0} Failed", localPath))));
+                    String.Format(Translate.GetString("File Upload {0} Failed"), localPath)));
                 this.SendMessage((int)AddinModule.MessageCode.UPLOAD_FAILED); 
                
             }
@@ -574,9 +574,9 @@ namespace FC_Outlook_AddIn
                     int startIndex = rcr.getPayload().IndexOf("<outlookaddin>") + "<outlookaddin>".Length;
                     int endIndex = rcr.getPayload().IndexOf("</outlookaddin>");
 
-                    // The config is applied only when the closing tag comes after the opening
-                    // tag's content start.
-                    if (startIndex > 0 && endIndex > startIndex)
+                    // The config is applied only when the opening tag is there and the closing tag
+                    // comes after its content start.
+                    if (startIndex >= "<outlookaddin>".Length && endIndex > startIndex)
                     {
                         String xmlPayload = rcr.getPayload().Substring(startIndex, endIndex - startIndex);
                         sm.LoadRmcSettings(xmlPayload);

@@ -53,6 +53,11 @@ namespace FC_Outlook_AddIn.Library
                             {
                                 old.Remove(lastIndex);
                             }
+
+                            if (att != null)
+                            {
+                                Marshal.ReleaseComObject(att);
+                            }
                         }
 
                         Outlook.Attachment newAttach = old.Add(path, Type.Missing, Type.Missing, Type.Missing);
@@ -97,9 +102,7 @@ namespace FC_Outlook_AddIn.Library
             {
                 try
                 {
-                    // This calls ActiveInspector() a second time instead of using activeInspector,
-                    // so it returns its own COM reference, which the inner finally releases.
-                    Outlook.MailItem mailItem = (Microsoft.Office.Interop.Outlook.MailItem)AddinModule.CurrentInstance.OutlookApp.ActiveInspector().CurrentItem;
+                    Outlook.MailItem mailItem = (Microsoft.Office.Interop.Outlook.MailItem)activeInspector.CurrentItem;
                     if (mailItem != null)
                     {
                         try
@@ -247,6 +250,11 @@ namespace FC_Outlook_AddIn.Library
                                 att.FileName == nameToMatch)
                             {
                                 old.Remove(lastIndex);
+                            }
+
+                            if (att != null)
+                            {
+                                Marshal.ReleaseComObject(att);
                             }
                         }
 
