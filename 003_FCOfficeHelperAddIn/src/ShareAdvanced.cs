@@ -233,11 +233,12 @@ namespace FC_OfficeHelper_AddIn
         /// <param name="share"></param>
         public void setSharDetail(ShareDetail share)
         {
-            // Both handlers would call the server on every programmatic Checked change below, so
-            // they are detached here. They must be re-attached at the end, or user clicks stop
-            // taking effect.
+            // The access and permission handlers would call the server on every programmatic
+            // change below, so they are detached here. They must be re-attached at the end, or user
+            // clicks stop taking effect.
             this.radPublicShare.CheckedChanged -= radPublicShare_CheckedChanged;
             this.radPrivateShare.CheckedChanged -= radPrivateShare_CheckedChanged;
+            this.cmbFileFolderPermissions.SelectedIndexChanged -= cmbFileFolderPermissions_SelectedIndexChanged;
 
             m_shareObj = (ShareDetail)share.Clone();
 
@@ -430,6 +431,7 @@ namespace FC_OfficeHelper_AddIn
 
             this.radPublicShare.CheckedChanged += radPublicShare_CheckedChanged;
             this.radPrivateShare.CheckedChanged += radPrivateShare_CheckedChanged;
+            this.cmbFileFolderPermissions.SelectedIndexChanged += cmbFileFolderPermissions_SelectedIndexChanged;
         }
 
         /// <summary>

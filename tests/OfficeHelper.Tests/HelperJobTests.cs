@@ -112,9 +112,21 @@ namespace OfficeHelper.Tests
                 string shareId = share.Split(new[] { "<shareid>", "</shareid>" }, StringSplitOptions.None)[1];
                 Assert.Contains("<name>bob</name>", drive.Post("alice", "/core/getuseraccessforshare", "shareid", shareId));
 
+                // A private share that keeps a public upload flag stays private when the dialog opens again.
+                drive.Post("alice", "/core/setallowpublicaccess", "shareid", shareId, "allowpublicaccess", "0", "allowpublicupload", "1");
+                Host.Click(link);
+                Find<RadButton>(Application.OpenForms.OfType<ShareBasicForm>().Last(), "Advanced").PerformClick();
+                Assert.Contains("<allowpublicaccess>0</allowpublicaccess>", drive.Post("alice", "/core/getshareforpath", "path", "/alice/Documents/Memo.docx"));
+
                 Host.Answer("Yes", () => Find<RadButton>(advanced, "btnRemoveShare").PerformClick());
                 Assert.Contains("<result>0</result>", drive.Post("alice", "/core/getshareforpath", "path", "/alice/Documents/Memo.docx"));
                 Host.Pump(() => link.Text == ZENLANIX.Common.Translator.Translate.GetString("createshare"));
+
+                // A team folder document isn't alice's to share: the server's refusal is shown, not the share she had before.
+                host.Open(Path.Combine(drive.Mount, "Team Folders", "Projects", "Roadmap.docx"));
+                Host.Click(link);
+                Host.Pump(() => Host.Alerts().Any(a => a.Contains("Roadmap.docx")));
+                Assert.Empty(Application.OpenForms.OfType<ShareBasicForm>());
             }
         }
 

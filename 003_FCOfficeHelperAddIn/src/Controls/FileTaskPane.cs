@@ -397,9 +397,9 @@ namespace FC_OfficeHelper_AddIn.Controls
         {
             String message = string.Empty;
 
-            // QuickShare overwrites message and replaces m_shareDetail only when the proxy call
-            // succeeds. The ShareID check below therefore decides between alerting and opening the
-            // manage form.
+            // QuickShare overwrites message and replaces m_shareDetail, with an empty one when the
+            // proxy call fails. The ShareID check below therefore decides between alerting and
+            // opening the manage form.
             QuickShare(ref message);
            
             if (Utility.IsEmpty(m_shareDetail.ShareID))
@@ -489,6 +489,7 @@ namespace FC_OfficeHelper_AddIn.Controls
             else
             {
                 shareexists = false;
+                m_shareDetail = new ShareDetail();
                 m_lblManageShareLink.Text = Translator.Translate.GetString("createshare"); ;
                 m_lblManageShareLink.Visible = true;
 
