@@ -157,6 +157,24 @@ namespace OfficeHelper.Tests
                 Find<Button>(chat, "Send").PerformClick();
                 Host.Pump(() => chat.Controls.OfType<ListBox>().Single().Items.Count == 1);
                 Assert.Contains("<text>Approved</text>", drive.Post("alice", "/core/getcommentsforitem", "fullpath", "/alice/Documents/Minutes.docx"));
+
+                // A document with neither shows none of them.
+                host.Open(drive.Doc("Draft.docx"));
+                Host.Pump(() => chat.Controls.OfType<ListBox>().Single().Items.Count == 0 && !host.Labels.Any(l => l.Contains(mine)));
+            }
+        }
+
+        [Fact]
+        public void ACommentThatCannotBePostedIsReported()
+        {
+            using (var host = new Host(ADXOfficeHostApp.ohaWord))
+            {
+                // Sent before the pane has loaded a document (the host shows it as the document opens).
+                AddinController.Instance.Setting = new ZENLANIX.Common.Schema.Settings { ServerUrl = drive.Url, Username = "alice" };
+                RadChat chat = Host.All(host.Pane).OfType<RadChat>().Single();
+                Host.All(chat).OfType<TextBox>().Single().Text = "Too early";
+                Host.Click(Find<Button>(chat, "Send"));
+                Host.Pump(() => Host.Alerts().Contains(ZENLANIX.Common.Translator.Translate.GetString("addcommentfailed")));
             }
         }
 

@@ -57,26 +57,41 @@ namespace FC_OfficeHelper_AddIn.Controls
             }
             else
             {
-                string message = string.Format(Translate.GetString("addcommentfail"), "Invalid Path");
+                string message = string.Format(Translate.GetString("addcommentfailed"), "Invalid Path");
                 AddinModule.CurrentInstance.SendDesktopAlert(message, Translate.GetString("fcalerttitle"));
             }
         }
 
         private async void AddComments(string comment)
         {
-            if (AddinController.Instance.Setting != null)
+            try
             {
-                string serverUrl = AddinController.Instance.Setting.ServerUrl;
-                string cookie = AddinController.Instance.Setting.CookieString;
+                if (AddinController.Instance.Setting != null)
+                {
+                    string serverUrl = AddinController.Instance.Setting.ServerUrl;
+                    string cookie = AddinController.Instance.Setting.CookieString;
 
-                // m_remotePath must already be set by LoadData and contain "/"; e.g.
-                // "/a/b/doc.docx" gives the parent "/a/b".
-                string parentPath = m_remotePath.Substring(0, m_remotePath.LastIndexOf("/"));
-                await CommentProxy.addCommentAsync(serverUrl, cookie, this.m_remotePath, parentPath, true, comment);
+                    // m_remotePath must already be set by LoadData and contain "/"; e.g.
+                    // "/a/b/doc.docx" gives the parent "/a/b". Before that the catch below reports
+                    // the failure.
+                    string parentPath = m_remotePath.Substring(0, m_remotePath.LastIndexOf("/"));
+                    CallbackWithMetaAndRecords<CommentRecord> added = await CommentProxy.addCommentAsync(serverUrl, cookie, this.m_remotePath, parentPath, true, comment);
+                    // The server answers a posted comment with its record; a refused post, or a
+                    // network error (an empty reply from the proxy), brings none.
+                    if (added.Records.Count == 0)
+                    {
+                        AddinModule.CurrentInstance.SendMessage((int)CommonMessageCode.COMMENTADD_FAILED);
+                    }
 
-                // The chat never shows the typed text itself (AutoAddUserMessages is off), so the
-                // list is rebuilt from the server after posting.
-                this.LoadData(m_remotePath);
+                    // The chat never shows the typed text itself (AutoAddUserMessages is off), so the
+                    // list is rebuilt from the server after posting.
+                    this.LoadData(m_remotePath);
+                }
+            }
+            catch (Exception ex)
+            {
+                ZENLANIX.Common.Business.Logger.LogError(ZENLANIX.Common.Business.LogCode.CommonExceptionError, ex.ToString());
+                AddinModule.CurrentInstance.SendMessage((int)CommonMessageCode.COMMENTADD_FAILED);
             }
         }
 
@@ -90,8 +105,8 @@ namespace FC_OfficeHelper_AddIn.Controls
                 m_remotePath = remotePath;
                 CallbackWithMetaAndRecords<CommentRecord> comments = await CommentProxy.GetCommentsAsync(serverUrl, cookie, remotePath);
 
-                // With no records nothing is sent, so the view keeps whatever messages it showed
-                // before.
+                // With no records the failure code is sent, which empties the view, so it doesn't
+                // keep the messages of the document shown before.
                 if (comments.Records.Count > 0)
                 {
                     string me = AddinController.Instance.Setting.Username;
@@ -111,11 +126,12 @@ namespace FC_OfficeHelper_AddIn.Controls
                             // author literally named that way also shows as the user.
                             string who = (me == record.GetWho()) ? Translate.GetString("you") : record.GetWho();
                             string when = record.GetWhen();
-                            // The mention check runs on the raw text, so the prefix is stripped
-                            // only when it begins with "@[" before any <p> tag.
-                            string commentText = this.GetFormattedComment(record.GetText());
+                            // The paragraph tags are removed before the mention check, so a
+                            // "<p>@[name] hello</p>" loses its prefix too.
+                            string commentText = record.GetText();
                             commentText = commentText.Replace("<p>", "");
                             commentText = commentText.Replace("</p>", "");
+                            commentText = this.GetFormattedComment(commentText);
                             param.Add(new KeyValuePair<string, string>("who" + total.ToString(), who));
                             param.Add(new KeyValuePair<string, string>("when" + total.ToString(), when));
                             param.Add(new KeyValuePair<string, string>("comment" + total.ToString(), commentText));
@@ -129,6 +145,10 @@ namespace FC_OfficeHelper_AddIn.Controls
                     // the view from them in ProcessMessage.
                     MessageQueue.Instance.Add(item);
                     AddinModule.CurrentInstance.SendMessage((int)CommonMessageCode.COMMENTINFO_SUCCESS);
+                }
+                else
+                {
+                    AddinModule.CurrentInstance.SendMessage((int)CommonMessageCode.COMMENTINFO_FAILED);
                 }
             }
             catch (Exception ex)
@@ -163,11 +183,14 @@ namespace FC_OfficeHelper_AddIn.Controls
                     break;
 
                 case CommonMessageCode.COMMENTINFO_FAILED:
+                    this.m_radChat.ChatElement.MessagesViewElement.Items.Clear();
+                    break;
+
                 case CommonMessageCode.COMMENTADD_SUCCESS:
                     break;
 
                 case CommonMessageCode.COMMENTADD_FAILED:
-                    string message = string.Format(Translate.GetString("addcommentfail"), m_remotePath);
+                    string message = string.Format(Translate.GetString("addcommentfailed"), m_remotePath);
                     AddinModule.CurrentInstance.SendDesktopAlert(message, Translate.GetString("fcalerttitle"));
                     break;
             }

@@ -846,8 +846,8 @@ namespace FC_OfficeHelper_AddIn.Controls
                 }
                 else
                 {
-                    // On failure the failure code is broadcast, but ProcessMessage here only
-                    // reacts to success, so the label keeps its current text.
+                    // No versions, or a failed reply: the failure code puts the default text back,
+                    // so the label drops the list of the document shown before.
                     AddinModule.CurrentInstance.SendMessage((int)CommonMessageCode.VERSIONINFO_FAILED);
                 }
          
@@ -875,6 +875,9 @@ namespace FC_OfficeHelper_AddIn.Controls
             {
                 case CommonMessageCode.VERSIONINFO_SUCCESS:
                     DisplayVersionInfo(Item);
+                    break;
+                case CommonMessageCode.VERSIONINFO_FAILED:
+                    m_lblVersionInfo.Text = "No version information available";
                     break;
             }
         }
