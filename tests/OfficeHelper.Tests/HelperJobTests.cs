@@ -191,6 +191,10 @@ namespace OfficeHelper.Tests
                 Host.Pump(() => drive.LockInfo("Contract.docx").Contains("<locked>0</locked>"));
                 drive.Post("bob", "/core/lock", "path", "/alice/Documents/Contract.docx", "readlock", "0");
                 Host.Pump(() => !LockQueue.Instance.Get("/alice/Documents/Contract.docx").CanWrite);
+                // The lock timer leaves bob's lock alone: its ticks try no lock of their own.
+                DateTime ticked = DateTime.Now.AddSeconds(2.5);
+                Host.Pump(() => DateTime.Now > ticked);
+                Assert.DoesNotContain(ZENLANIX.Common.Translator.Translate.GetString("lockmessagefailed"), Host.Alerts());
 
                 file.Text = "Changed while bob holds the lock";
                 bool saved = true;

@@ -181,22 +181,33 @@ namespace FC_OfficeHelper_AddIn.Controls
             var serverUrl = AddinController.Instance.Setting.ServerUrl;
             var cookieString = AddinController.Instance.Setting.CookieString;
 
-            // Remove old lock
-            var removeResult = await ZENLANIX.Common.Proxy.FileOpnProxy.UnLockFileAsync(serverUrl, cookieString, m_remotePath);
-
-            // Both the removal and the new lock act on m_remotePath.
-            if (removeResult.Success)
+            try
             {
-                ZENLANIX.Common.Business.Logger.LogDebug(LogCode.LOCKFILE_PROCESSMESSAGEUNLOCKSUCCESS, String.Format("Unlock success {0}", m_remotePath));
+                // Remove old lock
+                var removeResult = await ZENLANIX.Common.Proxy.FileOpnProxy.UnLockFileAsync(serverUrl, cookieString, m_remotePath);
 
-                // Add new lock
-                LockFile(path, readlock);
+                // Both the removal and the new lock act on m_remotePath.
+                if (removeResult.Success)
+                {
+                    ZENLANIX.Common.Business.Logger.LogDebug(LogCode.LOCKFILE_PROCESSMESSAGEUNLOCKSUCCESS, String.Format("Unlock success {0}", m_remotePath));
+
+                    // Add new lock
+                    LockFile(path, readlock);
+                }
+                else
+                {
+                    ZENLANIX.Common.Business.Logger.LogDebug(LogCode.LOCKFILE_PROCESSMESSAGEUNLOCKFOUND, String.Format("Unlock failed {0} {1}", m_remotePath, removeResult.Message));
+                    string msg = string.Format(Translator.Translate.GetString("lockupdatefailed"), removeResult.Message);
+                    Library.MessageItem messageItem = new Library.MessageItem((int)Library.CommonMessageCode.FILEUNLOCK_FAILED, msg, Translator.Translate.GetString("fcalerttitle"));
+                    Library.MessageQueue.Instance.Add(messageItem);
+                    AddinModule.CurrentInstance.SendMessage((int)Library.CommonMessageCode.FILEUNLOCK_FAILED);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                ZENLANIX.Common.Business.Logger.LogDebug(LogCode.LOCKFILE_PROCESSMESSAGEUNLOCKFOUND, String.Format("Unlock failed {0} {1}", m_remotePath, removeResult.Message));
-                string msg = string.Format(Translator.Translate.GetString("lockupdatefailed"), removeResult.Message);
-                Library.MessageItem messageItem = new Library.MessageItem((int)Library.CommonMessageCode.FILEUNLOCK_FAILED, msg, Translator.Translate.GetString("fcalerttitle"));
+                // A reply that can't be read fails like a refused removal: alert and reload.
+                ZENLANIX.Common.Business.Logger.LogDebug(LogCode.LOCKFILE_PROCESSMESSAGEUNLOCKFOUND, String.Format("Unlock failed {0} {1}", m_remotePath, ex.Message));
+                Library.MessageItem messageItem = new Library.MessageItem((int)Library.CommonMessageCode.FILEUNLOCK_FAILED, Translator.Translate.GetString("lockupdatefailed"), Translator.Translate.GetString("fcalerttitle"));
                 Library.MessageQueue.Instance.Add(messageItem);
                 AddinModule.CurrentInstance.SendMessage((int)Library.CommonMessageCode.FILEUNLOCK_FAILED);
             }
@@ -232,8 +243,8 @@ namespace FC_OfficeHelper_AddIn.Controls
                     TimeSpan tsForDays = TimeZoneInfo.Local.GetUtcOffset(autoExpire);
                     // The expiry is sent as en-US text: day and month names, the time, a GMT
                     // offset, then the year. An offset of +2:00 gives "GMT+2", -5:00 gives
-                    // "GMT-5", +0:30 gives "GMT+030", +5:30 gives "GMT+530", and zero gives "GMT"
-                    // followed by a space.
+                    // "GMT-5", +0:30 gives "GMT+030", +5:30 gives "GMT+530", -3:30 gives "GMT-330",
+                    // and zero gives "GMT" followed by a space.
                     if (tsForDays.Hours == 0 && tsForDays.Minutes == 0)
                     {
                         dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT " + autoExpire.Year.ToString();
@@ -245,7 +256,7 @@ namespace FC_OfficeHelper_AddIn.Controls
                         else if (tsForDays.Minutes == 0)
                             dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + " " + autoExpire.Year.ToString();
                         else
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + tsForDays.Minutes.ToString() + " " + autoExpire.Year.ToString();
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + Math.Abs(tsForDays.Minutes).ToString() + " " + autoExpire.Year.ToString();
                     }
                 }
                 else
@@ -269,7 +280,7 @@ namespace FC_OfficeHelper_AddIn.Controls
                         else if (tsForDays.Minutes == 0)
                             dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + " " + autoExpire.Year.ToString();
                         else
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + tsForDays.Minutes.ToString() + " " + autoExpire.Year.ToString();
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + Math.Abs(tsForDays.Minutes).ToString() + " " + autoExpire.Year.ToString();
                     }
                 }
                 ZENLANIX.Common.Business.Logger.LogDebug("Expiration on Lock set to: " + dateTimeToExpire);
@@ -371,7 +382,7 @@ namespace FC_OfficeHelper_AddIn.Controls
                 {
                     ZENLANIX.Common.Business.Logger.LogDebug(LogCode.LOCKFILE_PROCESSMESSAGEUNLOCKSUCCESS, String.Format("Unlock success {0}", m_remotePath));
 
-                    Library.MessageItem messageItem = new Library.MessageItem((int)Library.CommonMessageCode.FILELOCK_SUCCESS, "", Translator.Translate.GetString("fcalerttitle"));
+                    Library.MessageItem messageItem = new Library.MessageItem((int)Library.CommonMessageCode.FILEUNLOCK_SUCCESS, "", Translator.Translate.GetString("fcalerttitle"));
                     List<KeyValuePair<string, string>> data = new List<KeyValuePair<string, string>>();
                     data.Add(new KeyValuePair<string, string>("remotepath", m_remotePath));
                     data.Add(new KeyValuePair<string, string>("islocked", "false"));
@@ -765,8 +776,9 @@ namespace FC_OfficeHelper_AddIn.Controls
 
         /// <summary>
         /// A Windows Forms timer ticks on the UI thread, so the switches can be read directly.
-        /// While either switch shows a lock, the lock is sent again in the shown mode; otherwise
-        /// only lock info is reloaded.
+        /// While either switch shows a lock that the user may change (not another user's, which
+        /// disables the switch), the lock is sent again in the shown mode; otherwise only lock info
+        /// is reloaded.
         /// </summary>
         private void M_timer1_Tick(object sender, EventArgs e)
         {
@@ -776,7 +788,7 @@ namespace FC_OfficeHelper_AddIn.Controls
 
                 bool wasLocked = m_toggleSwitchLock.Value;
                 bool wasReadLock = m_toggleSwitchReadLock.Value;
-                if (wasLocked || wasReadLock)
+                if ((wasLocked || wasReadLock) && m_toggleSwitchLock.Enabled)
                 {
                     LockFile(m_remotePath, wasReadLock);
                 }
