@@ -792,15 +792,16 @@ namespace FC_OfficeHelper_AddIn
             {
                 expiry = datePickerExpires.Value.ToString("yyyy-MM-dd 23:36:00");
             }
-            // Only whole numbers parse. A blank box, a decimal such as "10.5" or other text sends
-            // 0, which setSharDetail shows as unlimited.
+            // The server takes whole numbers: a decimal such as the "12.35" setSharDetail shows is
+            // rounded up, so a limit is never sent as 0. A blank box or other text sends 0, which
+            // setSharDetail shows as unlimited.
             int size = 0;
             if (radLimited.Checked && txtUploadSizeLimit.Text != "")
             {
-                int size_limit = 0;
-                if (int.TryParse(txtUploadSizeLimit.Text.Trim(), out size_limit))
+                double size_limit = 0;
+                if (double.TryParse(txtUploadSizeLimit.Text.Trim(), out size_limit))
                 {
-                    size = size_limit;
+                    size = (int)Math.Ceiling(size_limit);
                 }
             }
             int profile = 0;

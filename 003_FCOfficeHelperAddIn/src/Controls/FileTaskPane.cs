@@ -172,9 +172,9 @@ namespace FC_OfficeHelper_AddIn.Controls
 
         public void ProcessMessage(int code)
         {
-            // A code can fall into more than one range here. Every matching handler gets it,
-            // because these are separate ifs rather than else-ifs.
-            if (code > 10000 && code < 100050)
+            // These are separate ifs rather than else-ifs, but the ranges don't overlap, so each
+            // code reaches one handler.
+            if (code > 10000 && code < 10050)
             {
                 fileinfo.ProcessMessage(code);
             }
