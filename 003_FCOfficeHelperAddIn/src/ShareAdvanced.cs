@@ -792,9 +792,9 @@ namespace FC_OfficeHelper_AddIn
             {
                 expiry = datePickerExpires.Value.ToString("yyyy-MM-dd 23:36:00");
             }
-            // The server takes whole numbers: a decimal such as the "12.35" setSharDetail shows is
-            // rounded up, so a limit is never sent as 0. A blank box or other text sends 0, which
-            // setSharDetail shows as unlimited.
+            // updateShare takes whole numbers: a decimal such as the "12.35" setSharDetail shows is
+            // rounded up, so a fractional limit is never sent as 0. A blank box or other text sends
+            // 0, which setSharDetail shows as unlimited.
             int size = 0;
             if (radLimited.Checked && txtUploadSizeLimit.Text != "")
             {
