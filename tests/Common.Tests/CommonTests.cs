@@ -1,9 +1,12 @@
 using System;
 using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 using ZENLANIX.Common;
 using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Data;
+using ZENLANIX.Common.Schema;
 
 // One test at a time: two threads that load SQLite's native library at once under Mono can fail.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,6 +38,32 @@ namespace Common.Tests
             Assert.Equal("#filename# #url#", new KeyValueData().getKeyValue("sharetext"));
             keys.deleteKey("sharetext");
             Assert.Null(keys.getKeyValue("sharetext"));
+        }
+
+        [Fact]
+        public void SettingsStoreKeepsWhatTwoThreadsWriteAtOnce()
+        {
+            SettingsData settings = SettingsData.Instance;
+            Task.WaitAll(Enumerable.Range(0, 2).Select(t => Task.Run(() =>
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    settings.UpsertKeyValue("thread" + t + "-" + i, "stored");
+                    settings.GetValue("serverurl");
+                }
+            })).ToArray());
+            Assert.All(Enumerable.Range(0, 200), i => Assert.Equal("stored", settings.GetValue("thread" + i / 100 + "-" + i % 100)));
+            settings.DeleteAll();
+        }
+
+        [Fact]
+        public void FileMapFindsEachFileAfterEarlierLookups()
+        {
+            FileData files = new FileData();
+            files.upsertFile(new FileDetail("/tmp/a.docx", "/alice/a.docx", "a.docx"));
+            Assert.Equal("/alice/a.docx", files.GetFileDetail("/tmp/a.docx").RemotePath);
+            files.upsertFile(new FileDetail("/tmp/b.docx", "/alice/b.docx", "b.docx"));
+            Assert.Equal("/alice/b.docx", files.GetFileDetail("/tmp/b.docx").RemotePath);
         }
 
         [Fact]

@@ -55,11 +55,14 @@ namespace ZENLANIX.Common.Data
                 cmd.Parameters.Add(new SQLiteParameter("@remotepath", fd.RemotePath));
                 cmd.Parameters.Add(new SQLiteParameter("@timestamp", DateTime.Now.ToString()));
                 cmd.ExecuteNonQuery();
-                SqlConn.Close();
             }
             catch (Exception e)
             {
                 Logger.LogError(e.Message);
+            }
+            finally
+            {
+                SqlConn.Close();
             }
         }
 
@@ -78,15 +81,17 @@ namespace ZENLANIX.Common.Data
                     cmd.CommandText = "select name, localpath, remotepath, timestamp from filemapstore where localpath = @localpath";
                     cmd.Parameters.Add(new SQLiteParameter("@localpath", localFilePath));
                     cmd.CommandType = CommandType.Text;
-                    SQLiteDataReader reader = cmd.ExecuteReader();
-                    while (reader.Read())
+                    using (SQLiteDataReader reader = cmd.ExecuteReader())
                     {
-                        fd.FileName = Convert.ToString(reader["name"]);
-                        fd.LocalPath = Convert.ToString(reader["localpath"]);
-                        fd.RemotePath = Convert.ToString(reader["remotepath"]);
-                        // The timestamp was stored with DateTime.Now.ToString(), so parsing
-                        // depends on the current culture matching the one used at write time.
-                        fd.TimeStamp = Convert.ToDateTime(reader["timestamp"]);
+                        while (reader.Read())
+                        {
+                            fd.FileName = Convert.ToString(reader["name"]);
+                            fd.LocalPath = Convert.ToString(reader["localpath"]);
+                            fd.RemotePath = Convert.ToString(reader["remotepath"]);
+                            // The timestamp was stored with DateTime.Now.ToString(), so parsing
+                            // depends on the current culture matching the one used at write time.
+                            fd.TimeStamp = Convert.ToDateTime(reader["timestamp"]);
+                        }
                     }
                 }
                 return fd;
@@ -95,6 +100,10 @@ namespace ZENLANIX.Common.Data
             {
                 Logger.LogError(e.Message);
                 return new FileDetail();
+            }
+            finally
+            {
+                SqlConn.Close();
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.Data;
+using System.Runtime.CompilerServices;
 
 using ZENLANIX.Common.Business;
 namespace ZENLANIX.Common.Data
@@ -46,6 +47,7 @@ namespace ZENLANIX.Common.Data
             makeTables();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void makeTables()
         {
             try 
@@ -66,6 +68,7 @@ namespace ZENLANIX.Common.Data
         /// <summary>
         /// Clears every setting; failures are logged by stack trace only, not message.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void DeleteAll()
         {
             try
@@ -84,6 +87,7 @@ namespace ZENLANIX.Common.Data
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void DeleteKey(string key)
         {
             try
@@ -106,6 +110,7 @@ namespace ZENLANIX.Common.Data
         /// <summary>
         /// Overwrites any existing value for the key.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void UpsertKeyValue(string key, string value)
         {
             try
@@ -130,6 +135,7 @@ namespace ZENLANIX.Common.Data
         /// Unlike KeyValueData, a stored NULL is checked for and returns null instead of failing
         /// the cast.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public String GetValue(string key)
         {
             try
