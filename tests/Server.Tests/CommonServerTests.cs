@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Xunit;
 using ZENLANIX.Common.Business;
@@ -50,12 +51,23 @@ namespace Server.Tests
 
             string cookie = await Login("alice", "secret");
             Assert.Equal(3, cookie.Split(';').Length);
+            string reply;
+            SecureIpcProxy.SecureIpcPost(m_Server.Url, out reply);
+            Assert.Equal(SecurityProtocolType.Tls12, ServicePointManager.SecurityProtocol);
             AuthRecord auth = (await UserProxy.GetAuthenticationInfoAsync()).Records[0];
             Assert.Equal(1, auth.Authenticated());
             Assert.Equal("alice", auth.GetProfile());
 
             new SettingsManager().GetSettings().CookieString = "";
             Assert.Equal(0, (await UserProxy.GetAuthenticationInfoAsync()).Records[0].Authenticated());
+        }
+
+        [Fact]
+        public async Task SsoSessionCookieUploads()
+        {
+            string cookie = await Login("alice", "secret");
+            await UserProxy.StoreSSOCookieAsync(m_Server.Url, "alice", string.Join(",", cookie.Split(';').Select(c => "galvavik" + c)), "outlook-1", "Test client", "1.0", "5");
+            Assert.True((await UploadProxy.UploadFileAsync("/alice", m_Server.LocalFile("sso.docx", 10))).Success);
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace ZENLANIX.Common.Proxy
             // now construct the cookie list
             foreach (string cookieString in cookiesListString)
             {
-                String[] cookieParts = cookieString.Split('=');
+                String[] cookieParts = cookieString.Split(new[] { '=' }, 2);
                 //  cookieName=cookieValue
 
                 // we will take this domain
@@ -136,7 +136,7 @@ namespace ZENLANIX.Common.Proxy
             {
                 ServicePointManager.Expect100Continue = true;
                 Settings currentAppSettings = new SettingsManager().GetSettings();
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
                 using (MyWebClient webClient = new MyWebClient())
                 {
@@ -210,7 +210,7 @@ namespace ZENLANIX.Common.Proxy
 
                 Settings currentAppSettings = new SettingsManager().GetSettings();
                 ServicePointManager.Expect100Continue = true;
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 using (MyWebClient wb = new MyWebClient())
                 {
                     if (currentAppSettings.Proxy.ProxySupport)

@@ -15,7 +15,7 @@ namespace ZENLANIX.Common.Proxy
                 var uri = new Uri(url);
                 var webRequest = (HttpWebRequest)WebRequest.Create(url);
                 // accept untrusted certificates only from the local host
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 webRequest.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
                     (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || uri.IsLoopback; }
                 );

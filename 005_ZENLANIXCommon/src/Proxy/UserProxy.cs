@@ -16,12 +16,12 @@ namespace ZENLANIX.Common.Proxy
     public class UserProxy
     {
         /// <summary>
-        /// Example: major 6, major revision 0, build 9200 gives "6.0 (Build 9200)".
+        /// Example: major 6, minor 2, build 9200 gives "6.2 (Build 9200)".
         /// </summary>
         private static String GetUnifiedOsVersion()
         {
             String osVer = Environment.OSVersion.Version.Major + "."
-				+Environment.OSVersion.Version.MajorRevision
+				+Environment.OSVersion.Version.Minor
 				+" (Build "+Environment.OSVersion.Version.Build+")";
 
             return osVer;
@@ -86,10 +86,9 @@ namespace ZENLANIX.Common.Proxy
 
             foreach (var s in galvavikCookieStrings)
             {
-                // Each entry must have the form name=value. An entry with no "=" throws, and
-                // anything after a second "=" is lost.
-                var splitStrings = s.Split('=');
-                cookies.Add(new System.Net.Cookie(splitStrings[0], splitStrings[1], "/", url));
+                // Each entry must have the form name=value. An entry with no "=" throws.
+                var splitStrings = s.Split(new[] { '=' }, 2);
+                cookies.Add(new System.Net.Cookie(splitStrings[0], splitStrings[1], "/", new Uri(url).Host));
             }
             // Replaces the whole session cookie set, so the registration call below runs under the
             // SSO session.
