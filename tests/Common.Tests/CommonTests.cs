@@ -57,6 +57,14 @@ namespace Common.Tests
         }
 
         [Fact]
+        public void ImportedSslLevelIsStoredWhereSettingsReadIt()
+        {
+            SettingsOutlook.Instance.LoadRmcSettings("<settings><sslverify>TLSV1_2_CLIENT_USE</sslverify></settings>");
+            Assert.Equal("TLSV1_2_CLIENT_USE", SettingsData.Instance.GetValue("ssllevel"));
+            SettingsData.Instance.DeleteAll();
+        }
+
+        [Fact]
         public void FileMapFindsEachFileAfterEarlierLookups()
         {
             FileData files = new FileData();

@@ -1,6 +1,7 @@
 using ZENLANIX.Common.Data;
 using ZENLANIX.Common.Schema;
 using System;
+using System.Security;
 using System.Xml;
 
 namespace ZENLANIX.Common.Business {
@@ -189,7 +190,7 @@ namespace ZENLANIX.Common.Business {
                     string value = node.SelectSingleNode("sslverify").InnerText;
                     Logger.LogDebug(value);
                     Logger.LogDebug(value.Equals("TLSV1_2_CLIENT_USE").ToString());
-                    settingsData.UpsertKeyValue("sslverify", value.Equals("TLSV1_2_CLIENT_USE") ? "TLSV1_2_CLIENT_USE" : "");
+                    settingsData.UpsertKeyValue("ssllevel", value.Equals("TLSV1_2_CLIENT_USE") ? "TLSV1_2_CLIENT_USE" : "");
                     settings.Ssl.SslLevel = value.Equals("TLSV1_2_CLIENT_USE") ? "TLSV1_2_CLIENT_USE" : "";
                 }
                 if (node.SelectSingleNode("languagecode") != null) {
@@ -224,20 +225,20 @@ namespace ZENLANIX.Common.Business {
             Settings settings = this.m_setting;
             KeyValueData kvData = new KeyValueData();
             string xml = "<outlookaddin><settings>";
-            xml = xml + "<serverurl>" + settings.ServerUrl + "</serverurl>";
-            xml = xml + "<sharetype>" + kvData.getKeyValue("sharetype") + "</sharetype>";
+            xml = xml + "<serverurl>" + SecurityElement.Escape(settings.ServerUrl) + "</serverurl>";
+            xml = xml + "<sharetype>" + SecurityElement.Escape(kvData.getKeyValue("sharetype")) + "</sharetype>";
             xml = xml + "<sharetext><![CDATA[" + kvData.getKeyValue("sharetext") + "]]></sharetext>";
             if (!Utility.IsEmpty(settings.Proxy.ProxyServer)) {
-                xml = xml + "<proxyserver>" + StringCipher.Decrypt(settings.Proxy.ProxyServer) + "</proxyserver>";
+                xml = xml + "<proxyserver>" + SecurityElement.Escape(StringCipher.Decrypt(settings.Proxy.ProxyServer)) + "</proxyserver>";
             }
             if (!Utility.IsEmpty(settings.Proxy.ProxyUsername)) {
-                xml = xml + "<proxyusername>" + StringCipher.Decrypt(settings.Proxy.ProxyUsername) + "</proxyusername>";
+                xml = xml + "<proxyusername>" + SecurityElement.Escape(StringCipher.Decrypt(settings.Proxy.ProxyUsername)) + "</proxyusername>";
             }
             if (!Utility.IsEmpty(settings.Proxy.ProxyPassword)) {
-                xml = xml + "<proxypassword>" + StringCipher.Decrypt(settings.Proxy.ProxyPassword) + "</proxypassword>";
+                xml = xml + "<proxypassword>" + SecurityElement.Escape(StringCipher.Decrypt(settings.Proxy.ProxyPassword)) + "</proxypassword>";
             }
             if (!Utility.IsEmpty(settings.Proxy.ProxyPort)) {
-                xml = xml + "<proxyport>" + StringCipher.Decrypt(settings.Proxy.ProxyPort) + "</proxyport>";
+                xml = xml + "<proxyport>" + SecurityElement.Escape(StringCipher.Decrypt(settings.Proxy.ProxyPort)) + "</proxyport>";
             }
             xml = xml + "<ssllevel>" + (settings.Ssl.IgnoreSSLErrors ? "VERIFY_NONE" : "VERIFY_STRICT") + "</ssllevel>";
             xml = xml + "<sslverify>" + settings.Ssl.SslLevel + "</sslverify>";

@@ -102,7 +102,7 @@ namespace ZENLANIX.Common.Schema
             m_httpproxyhost = getRegistryValue("httpproxyhost");
             m_httpproxyport = getRegistryValue("httpproxyport");
             m_httpproxyuser = getRegistryValue("httpproxyuser");
-            m_httpproxypassword = getRegistryValue("httpprpxoxypassword");
+            m_httpproxypassword = getRegistryValue("httpproxypassword");
         
 
 
@@ -136,7 +136,9 @@ namespace ZENLANIX.Common.Schema
                     // The value must be stored as a registry string for this cast to succeed.
                     ret = (string)foo.GetValue(key);
                     ret = (ret == null) ? "" : ret;
+                    foo.Close();
                 }
+                rk.Close();
 
             }
             catch (System.Security.SecurityException SecEx)
