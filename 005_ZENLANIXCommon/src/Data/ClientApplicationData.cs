@@ -38,7 +38,7 @@ namespace ZENLANIX.Common.Data
             {
                 if (File.Exists(getClientDBFilePath()))
                 {
-                    // A new connection is created on every call.
+                    // A new connection is created on every call, and disposed when it returns.
                     SqlConn = new SQLiteConnection(string.Format("Data Source={0};Version=3;", getClientDBFilePath()), true);
 
                     if (SqlConn.State == System.Data.ConnectionState.Closed)
@@ -70,6 +70,10 @@ namespace ZENLANIX.Common.Data
             {
                 Logger.LogError(e.ToString());
                 return null;
+            }
+            finally
+            {
+                SqlConn?.Dispose();
             }
         }
 

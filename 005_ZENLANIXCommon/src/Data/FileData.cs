@@ -62,7 +62,7 @@ namespace ZENLANIX.Common.Data
             }
             finally
             {
-                SqlConn.Close();
+                SqlConn?.Close();
             }
         }
 
@@ -103,7 +103,7 @@ namespace ZENLANIX.Common.Data
             }
             finally
             {
-                SqlConn.Close();
+                SqlConn?.Close();
             }
         }
 

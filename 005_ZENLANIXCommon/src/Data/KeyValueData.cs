@@ -32,8 +32,8 @@ namespace ZENLANIX.Common.Data
         }
 
         /// <summary>
-        /// The connection is opened only if closed and closed again afterwards; an exception skips
-        /// the close and is only logged.
+        /// The connection is opened only if closed and closed again afterwards; an exception is
+        /// only logged.
         /// </summary>
         public void deleteKey(string key)
         {
@@ -46,11 +46,14 @@ namespace ZENLANIX.Common.Data
                     cmd.Parameters.Add(new SQLiteParameter("@key", key));
                     cmd.ExecuteNonQuery();
                 }
-                SqlConn.Close();
             }
             catch (Exception e)
             {
                 Logger.LogError(e.Message);
+            }
+            finally
+            {
+                SqlConn?.Close();
             }
         }
 
@@ -69,11 +72,14 @@ namespace ZENLANIX.Common.Data
                     cmd.Parameters.Add(new SQLiteParameter("@value", value));
                     cmd.ExecuteNonQuery();
                 }
-                SqlConn.Close();
             }
             catch (Exception e)
             {
                 Logger.LogError(e.Message);
+            }
+            finally
+            {
+                SqlConn?.Close();
             }
         }
 
@@ -104,6 +110,10 @@ namespace ZENLANIX.Common.Data
             {
                 Logger.LogError(e.Message);
                 return null;
+            }
+            finally
+            {
+                SqlConn?.Close();
             }
         }
     }

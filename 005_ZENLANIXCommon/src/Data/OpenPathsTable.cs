@@ -109,13 +109,14 @@ namespace ZENLANIX.Common.Data
                 {
                     cmd.CommandText = string.Format("select remotepath from openpaths");
                     cmd.CommandType = CommandType.Text;
-                    // The reader is not disposed, and the connection stays open after this method
-                    // returns.
-                    SQLiteDataReader reader = cmd.ExecuteReader();
-                    while (reader.Read())
+                    using (SQLiteDataReader reader = cmd.ExecuteReader())
                     {
-                        paths.Add(Convert.ToString(reader["remotepath"]));
+                        while (reader.Read())
+                        {
+                            paths.Add(Convert.ToString(reader["remotepath"]));
+                        }
                     }
+                    SqlConn.Close();
                     return paths;
                 }
             }
