@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 using ZENLANIX.Common;
 using ZENLANIX.Common.Business;
 using ZENLANIX.Common.Data;
+using ZENLANIX.Common.Proxy;
 using ZENLANIX.Common.Schema;
 
 // One test at a time: two threads that load SQLite's native library at once under Mono can fail.
@@ -103,6 +106,14 @@ namespace Common.Tests
                 "<commands><command><type>addusertoshare</type><result>0</result><message>No such user</message></command></commands>"), out message));
             Assert.Equal("No such user", message);
             Assert.False(Utility.parseCommand(Utility.XmlToDataSet("not xml"), out message));
+        }
+
+        [Fact]
+        public void ProfileReplyLackingAFieldGivesNoProfiles()
+        {
+            MethodInfo parse = typeof(ProfileProxy).GetMethod("XmlResponseToUserProfileList", BindingFlags.Static | BindingFlags.NonPublic);
+            IEnumerable<UserProfile> profiles = (IEnumerable<UserProfile>)parse.Invoke(null, new object[] { "<profiles><profile><userid>bob</userid></profile></profiles>" });
+            Assert.Empty(profiles.ToList());
         }
 
         [Fact]

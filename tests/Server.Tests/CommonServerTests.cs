@@ -114,6 +114,11 @@ namespace Server.Tests
             Assert.True(done.Success, done.Message);
             Assert.Equal(File.ReadAllBytes(local), File.ReadAllBytes(target));
             Assert.False((await Download("/alice/missing.pptx", "missing.pptx", target + ".2")).Success);
+
+            CallbackWithMessage missing = FileOpnProxy.DownloadFile("/alice/missing.pptx", "missing.pptx", target + ".3");
+            for (int i = 0; i < 200 && !missing.IsComplete; i++)
+                await Task.Delay(100);
+            Assert.True(missing.IsComplete && !missing.Success);
         }
 
         private static async Task<FileDownloadEventArgs> Download(string remote, string name, string local)

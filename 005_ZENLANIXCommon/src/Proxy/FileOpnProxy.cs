@@ -204,10 +204,9 @@ namespace ZENLANIX.Common.Proxy
             return cb;
         }
         
-        public static void DownloadFile(string filePath, string fileName, string localPath, bool async = true)
+        public static CallbackWithMessage DownloadFile(string filePath, string fileName, string localPath, bool async = true)
         {
-            // This callback is never filled or returned; the caller learns nothing about success
-            // through it.
+            // Filled once the download ends; with async true the caller watches IsComplete.
             var cb = new CallbackWithMessage();
 
             // Values are URL-encoded before the query string is built, so a file name with spaces
@@ -230,13 +229,16 @@ namespace ZENLANIX.Common.Proxy
             Settings settings = new SettingsManager().GetSettings();
             wc.Headers.Add(HttpRequestHeader.UserAgent, settings.UserAgent);
 
-			// With async true the method returns as soon as the download starts; completion and
-			// errors are raised on the WebClient's events, to which nothing is attached here.
+			// With async true the method returns as soon as the download starts, and the
+			// WebClient's completion fills the callback.
 			if (async) {
+				wc.DownloadFileCompleted += (sender, e) => cb.onComplete(e.Error == null, e.Error == null ? "" : e.Error.Message);
 		    	wc.DownloadFileAsync(uri, localPath);
 			} else {
 				wc.DownloadFile(uri, localPath);
+				cb.onComplete(true, "");
 			}
+			return cb;
         }
 
         public static async Task<CallbackWithMessage> SetFavorite(string name)

@@ -34,7 +34,7 @@ namespace ZENLANIX.Common.Proxy
             {
                 var x = XDocument.Parse(apiResponse);
                 userProfiles =
-                     from profileElement in x.Root.Elements("profile")
+                     (from profileElement in x.Root.Elements("profile")
                      select new UserProfile
                      {
                          UserId = profileElement.Element("userid").Value,
@@ -43,7 +43,7 @@ namespace ZENLANIX.Common.Proxy
                          DisplayName = profileElement.Element("displayname").Value,
                          SizeLimit = profileElement.Element("sizelimit").Value,
                          HasProfileImage = profileElement.Element("hasprofileimage").Value
-                     };
+                     }).ToList();
             }
             catch (Exception)
             {

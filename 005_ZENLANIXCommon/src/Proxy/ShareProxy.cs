@@ -195,8 +195,7 @@ namespace ZENLANIX.Common.Proxy
         }
 
         /// <summary>
-        /// Returns whatever Utility.parseCommand reports as the message, or "" if it sets none. The
-        /// status it reports is not checked.
+        /// Returns the message Utility.parseCommand reports when the call succeeds, else "".
         /// </summary>
         public string getSharePassword(string shareid)
         {
@@ -207,8 +206,7 @@ namespace ZENLANIX.Common.Proxy
 		    DataSet dsresponseString = Utility.XmlToDataSet(responseStr);
 		    string sharepassword = "";
 		    int status = 0;
-		    Utility.parseCommand(dsresponseString, out sharepassword, out status);
-		    return sharepassword;
+		    return Utility.parseCommand(dsresponseString, out sharepassword, out status) ? sharepassword : "";
         }
 
         /// <summary>
