@@ -184,16 +184,19 @@ namespace FC_Office_AddIn
             try
             {
                 string finalOutputPath = saveFileDialog1.FileName;
+                // The 97-2003 types (.doc, .xls, .ppt) are written in their own format; any other
+                // name in the application's default one.
+                string extension = System.IO.Path.GetExtension(finalOutputPath).ToLower();
                 switch (Constants.ApplicationType)
                 {
                     case ApplicationType.WORD:
-                        WordApp.ActiveDocument.SaveAs(finalOutputPath);
+                        WordApp.ActiveDocument.SaveAs(finalOutputPath, extension == ".doc" ? Word.WdSaveFormat.wdFormatDocument97 : Word.WdSaveFormat.wdFormatDocumentDefault);
                         break;
                     case ApplicationType.EXCEL:
-                        ExcelApp.ActiveWorkbook.SaveAs(finalOutputPath, AccessMode: Excel.XlSaveAsAccessMode.xlNoChange);
+                        ExcelApp.ActiveWorkbook.SaveAs(finalOutputPath, extension == ".xls" ? Excel.XlFileFormat.xlExcel8 : Excel.XlFileFormat.xlWorkbookDefault, AccessMode: Excel.XlSaveAsAccessMode.xlNoChange);
                         break;
                     case ApplicationType.POWERPOINT:
-                        PowerPointApp.ActivePresentation.SaveCopyAs(finalOutputPath, PowerPoint.PpSaveAsFileType.ppSaveAsDefault, Office.MsoTriState.msoTriStateMixed);
+                        PowerPointApp.ActivePresentation.SaveCopyAs(finalOutputPath, extension == ".ppt" ? PowerPoint.PpSaveAsFileType.ppSaveAsPresentation : PowerPoint.PpSaveAsFileType.ppSaveAsDefault, Office.MsoTriState.msoTriStateMixed);
                         PowerPointApp.Presentations.Open(finalOutputPath, Office.MsoTriState.msoFalse, Office.MsoTriState.msoFalse, Office.MsoTriState.msoTrue);
                         break;
                 }
@@ -208,6 +211,7 @@ namespace FC_Office_AddIn
             catch (Exception ex)
             {
                 Logger.LogError("Save File Dialog Error. " + ex.Message);
+                MessageBox.Show("Cannot Save to Local Path. Upload Cancelled. " + ex.Message);
             }
         }
 

@@ -206,6 +206,7 @@ namespace FC_Office_AddIn
             catch (Exception ex)
             {
                 Logger.LogError(ex.Message);
+                int num = (int)MessageBox.Show("Upload Cancelled. " + ex.Message);
             }
         }
 

@@ -9,6 +9,12 @@ namespace Microsoft.Office.Interop.Excel
         xlNoChange
     }
 
+    public enum XlFileFormat
+    {
+        xlWorkbookDefault = 51,
+        xlExcel8 = 56
+    }
+
     public partial class _Application : OfficeApp
     {
         public _Application()
@@ -54,9 +60,14 @@ namespace Microsoft.Office.Interop.Excel
         {
         }
 
-        public void SaveAs(object Filename, XlSaveAsAccessMode AccessMode = XlSaveAsAccessMode.xlNoChange)
+        /// <summary>The format the workbook was last saved in; a new or opened workbook has the default.</summary>
+        public XlFileFormat FileFormat { get; private set; } = XlFileFormat.xlWorkbookDefault;
+
+        /// <summary>Without FileFormat the workbook keeps its format.</summary>
+        public void SaveAs(object Filename, object FileFormat = null, XlSaveAsAccessMode AccessMode = XlSaveAsAccessMode.xlNoChange)
         {
-            Write((string)Filename, false);
+            if (Write((string)Filename, false) && FileFormat != null)
+                this.FileFormat = (XlFileFormat)FileFormat;
         }
     }
 

@@ -9,7 +9,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public enum PpSaveAsFileType
     {
-        ppSaveAsDefault
+        ppSaveAsPresentation = 1,
+        ppSaveAsDefault = 11
     }
 
     public partial class _Application : OfficeApp

@@ -4,6 +4,12 @@ using OfficeStandIn;
 
 namespace Microsoft.Office.Interop.Word
 {
+    public enum WdSaveFormat
+    {
+        wdFormatDocument97 = 0,
+        wdFormatDocumentDefault = 16
+    }
+
     public partial class _Application : OfficeApp
     {
         public _Application()
@@ -56,9 +62,14 @@ namespace Microsoft.Office.Interop.Word
         {
         }
 
-        public void SaveAs(object FileName)
+        /// <summary>The format the document was last saved in; a new or opened document has the default.</summary>
+        public int SaveFormat { get; private set; } = (int)WdSaveFormat.wdFormatDocumentDefault;
+
+        /// <summary>Without FileFormat the document keeps its format.</summary>
+        public void SaveAs(object FileName, object FileFormat = null)
         {
-            Write((string)FileName, false);
+            if (Write((string)FileName, false) && FileFormat != null)
+                SaveFormat = (int)FileFormat;
         }
 
         public void SaveAs(ref object FileName)

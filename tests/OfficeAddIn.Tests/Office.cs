@@ -142,7 +142,9 @@ namespace OfficeAddIn.Tests
             {
                 fileName.Text = SaveAsPath;
                 SaveAsPath = null;
-                ((Button)Field(dialog, "openSaveButton", typeof(FileDialog))).PerformClick();
+                // Posted, so that a message box the save shows comes after this tick and is answered.
+                Button save = (Button)Field(dialog, "openSaveButton", typeof(FileDialog));
+                save.BeginInvoke((MethodInvoker)save.PerformClick);
             }
         }
 

@@ -9,6 +9,8 @@ using OfficeStandIn;
 using Server.Tests;
 using Xunit;
 using ZENLANIX.Office.Common;
+using Excel = Microsoft.Office.Interop.Excel;
+using Word = Microsoft.Office.Interop.Word;
 
 namespace OfficeAddIn.Tests
 {
@@ -34,6 +36,8 @@ namespace OfficeAddIn.Tests
             {
                 office.Click("Settings");
                 Assert.True(FrmSettingsNew.getInstance.Visible);
+                // An earlier test may have left the account logged in, with Login disabled.
+                ((Button)Office.Field(FrmSettingsNew.getInstance, "btnLogout")).PerformClick();
                 office.Login(m_Server.Url, "alice", "wrong");
                 Office.Pump(() => office.Messages.Count == 1);
                 Assert.Equal("Invalid username or password", office.Messages[0]);
@@ -154,6 +158,41 @@ namespace OfficeAddIn.Tests
                 Office.UploadToDocuments();
                 Office.Pump(() => File.Exists(m_Server.Disk("/alice/Documents/Deck.pptx")));
                 Assert.Equal("Saved as a new deck", File.ReadAllText(m_Server.Disk("/alice/Documents/Deck.pptx")));
+            }
+        }
+
+        [Theory]
+        [InlineData("word", "Old.doc")]
+        [InlineData("excel", "Old.xls")]
+        public void SaveAsA97To2003NameWritesThatFormat(string app, string name)
+        {
+            using (Office office = new Office(app))
+            {
+                office.Login(m_Server.Url, "alice", "secret");
+                office.App.NewFile();
+                string local = Path.Combine(m_Server.Temp, name);
+                office.SaveAsPath = local;
+                office.Click("SaveAs");
+                Assert.Equal(local, office.App.ActiveFile.FullName);
+                if (app == "word")
+                    Assert.Equal((int)Word.WdSaveFormat.wdFormatDocument97, ((Word.Document)office.App.ActiveFile).SaveFormat);
+                else
+                    Assert.Equal(Excel.XlFileFormat.xlExcel8, ((Excel.Workbook)office.App.ActiveFile).FileFormat);
+                Office.Pump(() => Office.Shown<FrmFolderChooser>() != null && Office.Shown<FrmFolderChooser>().Controls.OfType<ListBox>().Single().Items.Contains("alice"));
+            }
+        }
+
+        [Fact]
+        public void SaveAsToAFolderThatCannotBeWrittenSaysSoAndUploadsNothing()
+        {
+            using (Office office = new Office("word"))
+            {
+                office.Login(m_Server.Url, "alice", "secret");
+                office.App.NewFile();
+                office.SaveAsPath = "/proc/Report.docx";
+                office.Click("SaveAs");
+                Assert.StartsWith("Cannot Save to Local Path. Upload Cancelled.", office.Messages.Single());
+                Assert.Null(Office.Shown<FrmFolderChooser>());
             }
         }
 
