@@ -48,6 +48,9 @@ namespace FC_Office_AddIn
             // The listing reply is marshalled through BeginInvoke, which needs the handle even
             // before the form is shown.
             IntPtr handle = this.Handle;
+            // Subscribed once: the shared WebClient serves every download of this chooser.
+            client.DownloadFileCompleted += new AsyncCompletedEventHandler(client_DownloadFileCompleted);
+            client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
         }
 
         public virtual void onFileSelected(FileFolderEventArgs args)
@@ -369,16 +372,16 @@ namespace FC_Office_AddIn
         private void downloadFileAsync(string address, FileFolderEventArgs args)
         {
             // The completion handler reads this field, so it always reports the most recent
-            // selection.
+            // selection. Select stays disabled until then, since the shared WebClient takes one
+            // download at a time.
             m_filefolderargs = args;
+            btnSelect.Enabled = false;
             new Thread(() =>
             {
                 Uri uri = new Uri(address);
                 // The session cookie goes on the shared WebClient so the download request is
-                // authenticated like the listing calls.
-                client.Headers.Add(HttpRequestHeader.Cookie, HttpManager.cookieString(HttpManager.TONIDOCOOKIECOLLECTION));
-                client.DownloadFileCompleted += new AsyncCompletedEventHandler(client_DownloadFileCompleted);
-                client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
+                // authenticated like the listing calls; it replaces the one of an earlier download.
+                client.Headers[HttpRequestHeader.Cookie] = HttpManager.cookieString(HttpManager.TONIDOCOOKIECOLLECTION);
                 // DownloadFileAsync returns at once. The progress and completion events are
                 // marshalled back through BeginInvoke.
                 client.DownloadFileAsync(uri, args.LocalPath);
@@ -400,6 +403,13 @@ namespace FC_Office_AddIn
             this.BeginInvoke((MethodInvoker)delegate
             {
                 pictureBox1.Visible = false;
+                btnSelect.Enabled = true;
+                // A failed download raises no SelectFile, and the chooser stays for another choice.
+                if (e.Error != null || e.Cancelled)
+                {
+                    MessageBox.Show("Download File Failed.");
+                    return;
+                }
                 // The dialog is hidden before SelectFile is raised, so subscribers act with the
                 // chooser already off screen.
                 this.Hide();

@@ -106,6 +106,54 @@ namespace OfficeAddIn.Tests
         }
 
         [Fact]
+        public void AFailedDownloadIsReportedAndTheChooserOpensTheNextChoiceOnce()
+        {
+            using (Office office = new Office("word"))
+            {
+                office.Login(m_Server.Url, "alice", "secret");
+                File.WriteAllText(m_Server.Disk("/alice/Documents/Empty.docx"), "");
+                office.Click("Open");
+                FrmFileFolderChooser chooser = Office.Shown<FrmFileFolderChooser>();
+                int selected = 0;
+                chooser.SelectFile += (sender, args) => selected++;
+                Office.DoubleClickRow(chooser, "alice");
+                Office.DoubleClickRow(chooser, "Documents");
+                Office.Row(chooser, "Empty.docx");
+                File.Delete(m_Server.Disk("/alice/Documents/Empty.docx"));
+                Office.Select(chooser, "Empty.docx");
+                Office.Pump(() => office.Messages.Count == 1);
+                Assert.Equal("Download File Failed.", office.Messages[0]);
+                Assert.Null(office.App.ActiveFile);
+
+                Office.Select(chooser, "Report.docx");
+                Office.Pump(() => office.App.ActiveFile != null && selected > 0);
+                Application.DoEvents();
+                Assert.Equal("First text of Report.docx", office.App.ActiveFile.Text);
+                Assert.Equal(1, selected);
+            }
+        }
+
+        [Fact]
+        public void SelectIsRefusedWhileADownloadRuns()
+        {
+            using (Office office = new Office("word"))
+            {
+                office.Login(m_Server.Url, "alice", "secret");
+                File.WriteAllBytes(m_Server.Disk("/alice/Documents/Large.docx"), new byte[30000000]);
+                office.Click("Open");
+                FrmFileFolderChooser chooser = Office.Shown<FrmFileFolderChooser>();
+                Office.DoubleClickRow(chooser, "alice");
+                Office.DoubleClickRow(chooser, "Documents");
+                Office.Select(chooser, "Large.docx");
+                Office.Select(chooser, "Large.docx");
+                Office.Pump(() => office.App.ActiveFile != null);
+                Assert.Equal("Large.docx", office.App.ActiveFile.Name);
+                Assert.Empty(office.Messages);
+                File.Delete(m_Server.Disk("/alice/Documents/Large.docx"));
+            }
+        }
+
+        [Fact]
         public void AFileLockedByAnotherUserOpensReadOnlyWhenConfirmedAndIsNotSaved()
         {
             using (Office office = new Office("word"))
