@@ -165,11 +165,12 @@ namespace FC_Office_AddIn
                     // Finds the upload target by the document's local full path, which matches the
                     // LocalPath recorded when the file was downloaded.
                     destRemotePath = new FileData().GetFileDetail(str1).RemotePath;
-                    // The lock check runs before the empty-path fallback below. A file with no
-                    // stored record is therefore checked using its empty remote path.
-                    flag = this.IsLocked(destRemotePath);
                     if (destRemotePath == "")
                         destRemotePath = StringCipher.Decrypt(Utility.ReadSettings().UploadPath);
+                    // The lock checked is the upload target's: the recorded file, or the document's
+                    // name in the upload folder. With neither, the folder chooser below asks.
+                    string fileName = Path.GetFileName(str1);
+                    flag = destRemotePath != "" && this.IsLocked(destRemotePath.EndsWith("/" + fileName) ? destRemotePath : destRemotePath.TrimEnd('/') + "/" + fileName);
                 }
                 if (flag)
                 {
