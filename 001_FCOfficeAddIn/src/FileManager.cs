@@ -169,8 +169,7 @@ namespace FC_Office_AddIn
                         destRemotePath = StringCipher.Decrypt(Utility.ReadSettings().UploadPath);
                     // The lock checked is the upload target's: the recorded file, or the document's
                     // name in the upload folder. With neither, the folder chooser below asks.
-                    string fileName = Path.GetFileName(str1);
-                    flag = destRemotePath != "" && this.IsLocked(destRemotePath.EndsWith("/" + fileName) ? destRemotePath : destRemotePath.TrimEnd('/') + "/" + fileName);
+                    flag = destRemotePath != "" && this.IsLocked(FrmProgressUploadAndShare.RemoteFile(destRemotePath, str1));
                 }
                 if (flag)
                 {

@@ -26,16 +26,27 @@ namespace FC_Office_AddIn
         }
 
         /// <summary>
-        /// remotePath is either the remote file itself (a downloaded document keeps its remote
-        /// name) or the folder to upload into. A document locked by another user is not uploaded.
+        /// The remote file localPath is uploaded to. remotePath is either that file itself (a
+        /// downloaded document keeps its remote name) or the folder to upload into.
         /// </summary>
-        public void UploadAndShare(string remotePath, string localPath, bool locked)
+        public static string RemoteFile(string remotePath, string localPath)
         {
             string fileName = Path.GetFileName(localPath);
             string folder = remotePath.TrimEnd('/');
             if (folder.Substring(folder.LastIndexOf('/') + 1) == fileName)
                 folder = folder.Substring(0, folder.LastIndexOf('/'));
-            string remoteFile = folder + "/" + fileName;
+            return folder + "/" + fileName;
+        }
+
+        /// <summary>
+        /// Uploads to RemoteFile(remotePath, localPath). A document locked by another user is not
+        /// uploaded.
+        /// </summary>
+        public void UploadAndShare(string remotePath, string localPath, bool locked)
+        {
+            string fileName = Path.GetFileName(localPath);
+            string remoteFile = RemoteFile(remotePath, localPath);
+            string folder = remoteFile.Substring(0, remoteFile.LastIndexOf('/'));
             if (locked)
             {
                 ShowOutcome(false, "The file is locked by another user.");
