@@ -43,10 +43,10 @@ namespace FC_Outlook_AddIn.Library
                 strHref = String.Format("<a href='{0}'>{1}</a>", shareUrlRaw, shareUrlRaw);
             }
 
-            KeyValueData regdata = new KeyValueData();
-            String shareTexts3 = regdata.getKeyValue("sharetext");
+            KeyValueData keyValueData = new KeyValueData();
+            String shareText = keyValueData.getKeyValue("sharetext");
 
-            if (shareTexts3 == null || shareTexts3 == "")
+            if (shareText == null || shareText == "")
             {
                 if (sharePassword == null || sharePassword == "")
                 {
@@ -62,19 +62,19 @@ namespace FC_Outlook_AddIn.Library
             {
                 // Template placeholders: #filename#, #url# (an anchor tag), #url_link# (the raw
                 // URL) and #password#. #password# becomes empty when there is no password.
-                shareTexts3 = shareTexts3.Replace("#filename#", fileName);
-                shareTexts3 = shareTexts3.Replace("#url#", strHref);
-                shareTexts3 = shareTexts3.Replace("#url_link#", shareUrlRaw);
+                shareText = shareText.Replace("#filename#", fileName);
+                shareText = shareText.Replace("#url#", strHref);
+                shareText = shareText.Replace("#url_link#", shareUrlRaw);
                 if (sharePassword == null || sharePassword == "")
                 {
-                    shareTexts3 = shareTexts3.Replace("#password#", "");
+                    shareText = shareText.Replace("#password#", "");
                 }
                 else
                 {
-                    shareTexts3 = shareTexts3.Replace("#password#", "Password: " + sharePassword);
+                    shareText = shareText.Replace("#password#", "Password: " + sharePassword);
                 }
 
-                return shareTexts3;
+                return shareText;
             }
         
         }
