@@ -28,8 +28,7 @@ namespace FC_Outlook_AddIn.Library
                 OutlookItemEvents.DisableEvents = true;
 
                 Outlook.Inspector activeInspector = AddinModule.CurrentInstance.OutlookApp.ActiveInspector();
-                string path = localFilePath;
-                string nameToMatch = Utility.Normalize(System.IO.Path.GetFileName(path));
+                string nameToMatch = Utility.Normalize(System.IO.Path.GetFileName(localFilePath));
 
                 // With no inspector open (for example, an inline reply in the reading pane)
                 // nothing is attached; AddAttachmentToResponseItem covers that case.
@@ -60,7 +59,7 @@ namespace FC_Outlook_AddIn.Library
                             }
                         }
 
-                        Outlook.Attachment newAttach = old.Add(path, Type.Missing, Type.Missing, Type.Missing);
+                        Outlook.Attachment newAttach = old.Add(localFilePath, Type.Missing, Type.Missing, Type.Missing);
                         // Saves the item right after the attachment is added.
                         mailItem.Save();
 
@@ -233,8 +232,7 @@ namespace FC_Outlook_AddIn.Library
                 OutlookItemEvents.DisableEvents = true;
 
                 Outlook.Explorer activeExplorer = AddinModule.CurrentInstance.OutlookApp.ActiveExplorer();
-                string path = localPath;
-                string nameToMatch = Utility.Normalize(System.IO.Path.GetFileName(path));
+                string nameToMatch = Utility.Normalize(System.IO.Path.GetFileName(localPath));
 
                 if (activeExplorer != null)
                 {
@@ -258,7 +256,7 @@ namespace FC_Outlook_AddIn.Library
                             }
                         }
 
-                        Outlook.Attachment newAttach = old.Add(path, Type.Missing, Type.Missing, Type.Missing);
+                        Outlook.Attachment newAttach = old.Add(localPath, Type.Missing, Type.Missing, Type.Missing);
                         activeInlineResponse.Save();
 
                         if (newAttach != null)
