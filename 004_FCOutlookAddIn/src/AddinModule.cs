@@ -107,9 +107,9 @@ namespace FC_Outlook_AddIn
                    
                 }
             }
-            catch (Exception activatedException)
+            catch (Exception ex)
             {
-                ZENLANIX.Common.Business.Logger.LogDebug("EXCEPTION: " + activatedException.Message);
+                ZENLANIX.Common.Business.Logger.LogDebug("EXCEPTION: " + ex.Message);
                    
             }
             
@@ -262,10 +262,10 @@ namespace FC_Outlook_AddIn
             if (s.Username != "" && s.Password != "" && s.ServerUrl != "" && s.CookieString != "")
             {
                 // we have saved login information, so make sure we are authenticated
-                CallbackWithMetaAndRecords<AuthRecord> ret1 = await UserProxy.GetAuthenticationInfoAsync();
-                if (ret1.Records.Count > 0)
+                CallbackWithMetaAndRecords<AuthRecord> authInfo = await UserProxy.GetAuthenticationInfoAsync();
+                if (authInfo.Records.Count > 0)
                 {
-                    if (ret1.Records[0].Authenticated() == 1)
+                    if (authInfo.Records[0].Authenticated() == 1)
                     {
                         Logger.LogDebug("GetAuthInfo Success. Authenticated");
                         ProcessRmcCheck();
@@ -290,10 +290,10 @@ namespace FC_Outlook_AddIn
             else if (s.Username != "" && s.ServerUrl != "" && s.CookieString != "")
             {
                 // we have an active login session so make sure we are authenticated
-                CallbackWithMetaAndRecords<AuthRecord> ret1 = await UserProxy.GetAuthenticationInfoAsync();
-                if (ret1.Records.Count > 0)
+                CallbackWithMetaAndRecords<AuthRecord> authInfo = await UserProxy.GetAuthenticationInfoAsync();
+                if (authInfo.Records.Count > 0)
                 {
-                    if (ret1.Records[0].Authenticated() == 1)
+                    if (authInfo.Records[0].Authenticated() == 1)
                     {
                         Logger.LogDebug("GetAuthInfo Success. Authenticated");
                         ProcessRmcCheck();
@@ -336,10 +336,10 @@ namespace FC_Outlook_AddIn
             if (s.Username != "" && s.Password != "" && s.ServerUrl != "" && s.CookieString != "")
             {
                 // we have saved login information, so make sure we are authenticated
-                CallbackWithMetaAndRecords<AuthRecord> ret1 = await UserProxy.GetAuthenticationInfoAsync();
-                if (ret1.Records.Count > 0)
+                CallbackWithMetaAndRecords<AuthRecord> authInfo = await UserProxy.GetAuthenticationInfoAsync();
+                if (authInfo.Records.Count > 0)
                 {
-                    if (ret1.Records[0].Authenticated() == 1)
+                    if (authInfo.Records[0].Authenticated() == 1)
                     {
                         Logger.LogDebug("GetAuthInfo Success. Authenticated");
                         ProcessRmcCheck();
@@ -367,10 +367,10 @@ namespace FC_Outlook_AddIn
             else if (s.Username != "" && s.ServerUrl != "" && s.CookieString != "")
             {
                 // we have an active login session so make sure we are authenticated
-                CallbackWithMetaAndRecords<AuthRecord> ret1 = await UserProxy.GetAuthenticationInfoAsync();
-                if (ret1.Records.Count > 0)
+                CallbackWithMetaAndRecords<AuthRecord> authInfo = await UserProxy.GetAuthenticationInfoAsync();
+                if (authInfo.Records.Count > 0)
                 {
-                    if (ret1.Records[0].Authenticated() == 1)
+                    if (authInfo.Records[0].Authenticated() == 1)
                     {
                         Logger.LogDebug("GetAuthInfo Success. Authenticated");
                         ProcessRmcCheck();
