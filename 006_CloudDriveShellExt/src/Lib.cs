@@ -69,7 +69,7 @@ namespace CloudDriveShellExt
         /// </summary>
         public static string GetMyFilesFolderName()
         {
-            string language1 = "english";
+            string registryLanguage = "english";
             try
             {
 
@@ -80,13 +80,13 @@ namespace CloudDriveShellExt
                     Object languageObject = regKey.GetValue("language");
                     if (languageObject != null)
                     {
-                        language1 = languageObject as string;
+                        registryLanguage = languageObject as string;
 
                     }
 
                 }
-                language1 = language1 == "english" ? "" : language1.Substring(0, 2);
-                return Translation.ResourceManager.GetString("myfiles" + language1, Translation.Culture);
+                registryLanguage = registryLanguage == "english" ? "" : registryLanguage.Substring(0, 2);
+                return Translation.ResourceManager.GetString("myfiles" + registryLanguage, Translation.Culture);
             }
             catch (Exception)
             {
