@@ -173,8 +173,7 @@ namespace CloudDriveShellExt
                     Object productName = regKey.GetValue("productname");
                     if (productName != null)
                     {
-                        string prod = productName as string;
-                        return prod;
+                        return productName as string;
                     }
                 }
             }
@@ -461,8 +460,7 @@ namespace CloudDriveShellExt
 
             if ((dsreply.Tables.Count > 0) && (dsreply.Tables[0].Rows.Count > 0))
             {
-                ret = dsreply.Tables[0].Rows[0]["result"].ToString();
-                return ret;
+                return dsreply.Tables[0].Rows[0]["result"].ToString();
             }
             SimpleLogger.LogError("Unexpected Response for Lock/Unlock for " + path + " dumping " + strResult);
             return ret;

@@ -34,7 +34,6 @@ namespace CloudDriveShellExt
         protected override bool OnInitialize()
         {
             SimpleLogger.LogDebug("OnInitializeFile");
-            bool bret = true;
 
             productName = Utility.getProductName();
             string mountpoint = Utility.getMountPoint().ToLower();
@@ -50,7 +49,7 @@ namespace CloudDriveShellExt
                 return false;
             }
        
-            return bret;
+            return true;
         }
 
         protected override void OnGetMenuItems(GetMenuitemsEventArgs e)

@@ -37,7 +37,6 @@ namespace CloudDriveShellExt
         protected override bool OnInitialize()
         {
             SimpleLogger.LogDebug("On Initialize entry for Dir");
-            bool bret = true;
             string mountpoint = Utility.getMountPoint().ToLower();
             productName = Utility.getProductName();
             if (mountpoint == "")
@@ -56,7 +55,7 @@ namespace CloudDriveShellExt
 
             SimpleLogger.LogDebug("Initialize FileCloud shell extension\n");
 
-            return bret;
+            return true;
         }
 
         protected override void OnGetMenuItems(GetMenuitemsEventArgs e)
