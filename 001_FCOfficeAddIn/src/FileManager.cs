@@ -6,9 +6,6 @@ using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using Excel = Microsoft.Office.Interop.Excel;
-using PowerPoint = Microsoft.Office.Interop.PowerPoint;
-using Word = Microsoft.Office.Interop.Word;
 
 namespace FC_Office_AddIn
 {
@@ -56,10 +53,10 @@ namespace FC_Office_AddIn
                 fileInfo.Refresh();
                 // A length different from the size the server reported means the download is
                 // incomplete. The file is then neither recorded nor opened.
-                if ((long)args.Size != fileInfo.Length)
+                if (args.Size != fileInfo.Length)
                 {
-                    Logger.LogError(string.Format("Download File Failed {0}. Size mis-match.", (object)args.RemotePath));
-                    int num = (int)MessageBox.Show("Download File Failed.");
+                    Logger.LogError(string.Format("Download File Failed {0}. Size mis-match.", args.RemotePath));
+                    MessageBox.Show("Download File Failed.");
                 }
                 else
                 {
@@ -81,7 +78,7 @@ namespace FC_Office_AddIn
                         Microsoft.Office.Interop.Word.Documents documents = AddinModule.CurrentInstance.WordApp.Documents;
                         // Word's Open takes ref object parameters, so every argument, including
                         // the missing ones, needs its own variable.
-                        object args1 = (object)args.LocalPath;
+                        object fileName = args.LocalPath;
                         object obj1 = Type.Missing;
                         object obj2 = Type.Missing;
                         object obj3 = Type.Missing;
@@ -94,7 +91,7 @@ namespace FC_Office_AddIn
                         object obj10 = Type.Missing;
                         object obj11 = Type.Missing;
                         object obj12 = Type.Missing;
-                        documents.Open(ref args1, ref obj1, ref obj2, ref obj3, ref obj4, ref obj5, ref obj6, ref obj7, ref obj8, ref obj9, ref obj10, ref obj11, ref obj12);
+                        documents.Open(ref fileName, ref obj1, ref obj2, ref obj3, ref obj4, ref obj5, ref obj6, ref obj7, ref obj8, ref obj9, ref obj10, ref obj11, ref obj12);
                     }
                     else
                     {
@@ -151,11 +148,11 @@ namespace FC_Office_AddIn
                 // message.
                 string str1 = "";
                 if (this.m_applicationType == ApplicationType.EXCEL)
-                    str1 = ((Excel._Workbook)AddinModule.CurrentInstance.ExcelApp.ActiveWorkbook).FullName;
+                    str1 = AddinModule.CurrentInstance.ExcelApp.ActiveWorkbook.FullName;
                 else if (this.m_applicationType == ApplicationType.WORD)
-                    str1 = ((Word._Document)AddinModule.CurrentInstance.WordApp.ActiveDocument).FullName;
+                    str1 = AddinModule.CurrentInstance.WordApp.ActiveDocument.FullName;
                 else if (this.m_applicationType == ApplicationType.POWERPOINT)
-                    str1 = ((PowerPoint._Presentation)AddinModule.CurrentInstance.PowerPointApp.ActivePresentation).FullName;
+                    str1 = AddinModule.CurrentInstance.PowerPointApp.ActivePresentation.FullName;
                 string destRemotePath = "";
                 bool flag = false;
                 // For Save As, destRemotePath stays empty, so the folder chooser below asks for a
@@ -173,7 +170,7 @@ namespace FC_Office_AddIn
                 }
                 if (flag)
                 {
-                    int num = (int)MessageBox.Show("File is locked for editing and cannot be saved. Upload Cancelled. Please use Save As to save the file with a different name or location in FileCloud");
+                    MessageBox.Show("File is locked for editing and cannot be saved. Upload Cancelled. Please use Save As to save the file with a different name or location in FileCloud");
                 }
                 else if (str1 != "")
                 {
@@ -200,13 +197,13 @@ namespace FC_Office_AddIn
                 }
                 else
                 {
-                    int num = (int)MessageBox.Show("Cannot Save to Local Path. Upload Cancelled.");
+                    MessageBox.Show("Cannot Save to Local Path. Upload Cancelled.");
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogError(ex.Message);
-                int num = (int)MessageBox.Show("Upload Cancelled. " + ex.Message);
+                MessageBox.Show("Upload Cancelled. " + ex.Message);
             }
         }
 
@@ -228,7 +225,7 @@ namespace FC_Office_AddIn
                 // BeginInvoke followed at once by EndInvoke blocks until the post finishes, so
                 // this call is synchronous. flag2 holds the post's result, and false here leads to
                 // the network failure message.
-                flag2 = httpPostCaller.EndInvoke(out response, httpPostCaller.BeginInvoke(baseURL, new NameValueCollection(), out response, (AsyncCallback)null, (object)null));
+                flag2 = httpPostCaller.EndInvoke(out response, httpPostCaller.BeginInvoke(baseURL, new NameValueCollection(), out response, null, null));
                 DataSet data = new DataSet();
                 if (Utility.XMLtoDataSet(response, ref data))
                 {
@@ -255,7 +252,7 @@ namespace FC_Office_AddIn
                 }
                 return flag1;
             }
-            int num = (int)MessageBox.Show("Network Connection Failed. Please use settings to Re-login.");
+            MessageBox.Show("Network Connection Failed. Please use settings to Re-login.");
             return flag1;
         }
 
@@ -272,7 +269,7 @@ namespace FC_Office_AddIn
                 if (rmcClient.DisplayMessage != "")
                 {
                     Logger.LogDebug("RMC Message " + rmcClient.DisplayMessage);
-                    int num = (int)MessageBox.Show(rmcClient.DisplayMessage, "Remote Client Message from Admin");
+                    MessageBox.Show(rmcClient.DisplayMessage, "Remote Client Message from Admin");
                 }
                 if (rmcClient.IsBlocked)
                 {
