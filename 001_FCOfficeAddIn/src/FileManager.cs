@@ -129,12 +129,12 @@ namespace FC_Office_AddIn
         /// </summary>
         private bool IsLocked(string remoteFilePath)
         {
-            string[] strArray = HttpManager.FileLockInfo(remoteFilePath).Split(':');
-            if (strArray[0].StartsWith("0"))
+            string[] lockInfo = HttpManager.FileLockInfo(remoteFilePath).Split(':');
+            if (lockInfo[0].StartsWith("0"))
                 return false;
             string username = StringCipher.Decrypt(Utility.ReadSettings().Username);
-            string lockedBy = strArray[1];
-            string lockedAt = strArray[2];
+            string lockedBy = lockInfo[1];
+            string readLock = lockInfo[2];
             return username != lockedBy;
         }
 
@@ -146,46 +146,46 @@ namespace FC_Office_AddIn
                     return;
                 // Stays empty for an unknown application type, which leads to the "Cannot Save"
                 // message.
-                string str1 = "";
+                string localFilePath = "";
                 if (this.m_applicationType == ApplicationType.EXCEL)
-                    str1 = AddinModule.CurrentInstance.ExcelApp.ActiveWorkbook.FullName;
+                    localFilePath = AddinModule.CurrentInstance.ExcelApp.ActiveWorkbook.FullName;
                 else if (this.m_applicationType == ApplicationType.WORD)
-                    str1 = AddinModule.CurrentInstance.WordApp.ActiveDocument.FullName;
+                    localFilePath = AddinModule.CurrentInstance.WordApp.ActiveDocument.FullName;
                 else if (this.m_applicationType == ApplicationType.POWERPOINT)
-                    str1 = AddinModule.CurrentInstance.PowerPointApp.ActivePresentation.FullName;
+                    localFilePath = AddinModule.CurrentInstance.PowerPointApp.ActivePresentation.FullName;
                 string destRemotePath = "";
-                bool flag = false;
+                bool locked = false;
                 // For Save As, destRemotePath stays empty, so the folder chooser below asks for a
                 // destination.
                 if (!newRemotePath)
                 {
                     // Finds the upload target by the document's local full path, which matches the
                     // LocalPath recorded when the file was downloaded.
-                    destRemotePath = new FileData().GetFileDetail(str1).RemotePath;
+                    destRemotePath = new FileData().GetFileDetail(localFilePath).RemotePath;
                     if (destRemotePath == "")
                         destRemotePath = StringCipher.Decrypt(Utility.ReadSettings().UploadPath);
                     // The lock checked is the upload target's: the recorded file, or the document's
                     // name in the upload folder. With neither, the folder chooser below asks.
-                    flag = destRemotePath != "" && this.IsLocked(FrmProgressUploadAndShare.RemoteFile(destRemotePath, str1));
+                    locked = destRemotePath != "" && this.IsLocked(FrmProgressUploadAndShare.RemoteFile(destRemotePath, localFilePath));
                 }
-                if (flag)
+                if (locked)
                 {
                     MessageBox.Show("File is locked for editing and cannot be saved. Upload Cancelled. Please use Save As to save the file with a different name or location in FileCloud");
                 }
-                else if (str1 != "")
+                else if (localFilePath != "")
                 {
                     if (destRemotePath != "")
                     {
-                        FrmProgressUploadAndShare andShare = new FrmProgressUploadAndShare();
-                        // flag is always false on this branch, because locked files were turned
+                        FrmProgressUploadAndShare uploadForm = new FrmProgressUploadAndShare();
+                        // locked is always false on this branch, because locked files were turned
                         // away above.
-                        andShare.UploadAndShare(destRemotePath, str1, flag);
-                        andShare.Show();
+                        uploadForm.UploadAndShare(destRemotePath, localFilePath, locked);
+                        uploadForm.Show();
                     }
                     else
                     {
                         FrmFolderChooser frmFolderChooser = new FrmFolderChooser();
-                        frmFolderChooser.LocalFilePath = str1;
+                        frmFolderChooser.LocalFilePath = localFilePath;
                         frmFolderChooser.BrowseFolders("");
                         frmFolderChooser.Show();
                         // Restored, activated and set topmost so the chooser appears in front of
@@ -209,51 +209,51 @@ namespace FC_Office_AddIn
 
         private bool IsAuthenticated()
         {
-            bool flag1 = false;
+            bool authenticated = false;
             Settings settings = Utility.ReadSettings();
-            // Starts true so that incomplete settings skip the network message. With flag1 still
-            // false, the settings form is shown instead and the method returns false.
-            bool flag2 = true;
+            // Starts true so that incomplete settings skip the network message. With authenticated
+            // still false, the settings form is shown instead and the method returns false.
+            bool connected = true;
             if (settings.Username != "" && settings.Password != "" && settings.Domain != "" && settings.CookieString != "")
             {
-                flag2 = false;
+                connected = false;
                 HttpManager.STATICURL = settings.Domain;
                 HttpManager.TONIDOCOOKIECOLLECTION = HttpManager.parseHeader(StringCipher.Decrypt(settings.CookieString));
                 string baseURL = HttpManager.STATICURL + "/core/getauthenticationinfo";
                 HttpPostCaller httpPostCaller = new HttpPostCaller(HttpManager.HttpPost);
                 string response;
                 // BeginInvoke followed at once by EndInvoke blocks until the post finishes, so
-                // this call is synchronous. flag2 holds the post's result, and false here leads to
-                // the network failure message.
-                flag2 = httpPostCaller.EndInvoke(out response, httpPostCaller.BeginInvoke(baseURL, new NameValueCollection(), out response, null, null));
+                // this call is synchronous. connected holds the post's result, and false here leads
+                // to the network failure message.
+                connected = httpPostCaller.EndInvoke(out response, httpPostCaller.BeginInvoke(baseURL, new NameValueCollection(), out response, null, null));
                 DataSet data = new DataSet();
                 if (Utility.XMLtoDataSet(response, ref data))
                 {
-                    string str1 = data.Tables["info"].Rows[0]["authenticated"].ToString();
-                    string str2 = data.Tables["info"].Rows[0]["profile"].ToString();
-                    if (str1 == "1")
-                        flag1 = true;
+                    string authenticatedValue = data.Tables["info"].Rows[0]["authenticated"].ToString();
+                    string profile = data.Tables["info"].Rows[0]["profile"].ToString();
+                    if (authenticatedValue == "1")
+                        authenticated = true;
                 }
             }
             // rmcCheck runs whenever the request was made or the settings were incomplete. An
             // admin block or wipe therefore still applies even when login failed.
-            if (flag2)
+            if (connected)
             {
-                if (!flag1)
+                if (!authenticated)
                 {
-                    FrmSettingsNew getInstance = FrmSettingsNew.getInstance;
-                    getInstance.EnableUISettings();
-                    getInstance.Show();
+                    FrmSettingsNew settingsForm = FrmSettingsNew.getInstance;
+                    settingsForm.EnableUISettings();
+                    settingsForm.Show();
                 }
                 if (!this.rmcCheck())
                 {
                     Logger.LogDebug("RMC Client : Check failed");
                     return false;
                 }
-                return flag1;
+                return authenticated;
             }
             MessageBox.Show("Network Connection Failed. Please use settings to Re-login.");
-            return flag1;
+            return authenticated;
         }
 
         /// <summary>

@@ -111,9 +111,9 @@ namespace FC_Office_AddIn
                 MessageBox.Show("Select a folder to upload to.");
                 return;
             }
-            FrmProgressUploadAndShare andShare = new FrmProgressUploadAndShare();
-            andShare.UploadAndShare(folder, LocalFilePath, false);
-            andShare.Show();
+            FrmProgressUploadAndShare uploadForm = new FrmProgressUploadAndShare();
+            uploadForm.UploadAndShare(folder, LocalFilePath, false);
+            uploadForm.Show();
             this.Close();
         }
 
