@@ -37,7 +37,7 @@ namespace FC_Office_AddIn
         private System.Windows.Forms.Button btnHome;
         private System.Windows.Forms.Button btnBack;
         private System.Windows.Forms.DataGridView grdFileList;
-        private System.Windows.Forms.DataGridViewImageColumn imgColum;
+        private System.Windows.Forms.DataGridViewImageColumn imgColumn;
 
 
         public event SelectFileEventHandler SelectFile;
@@ -73,7 +73,7 @@ namespace FC_Office_AddIn
             string result;
             var Caller = new HttpPostCaller(HttpManager.HttpPost);
             
-            IAsyncResult cookie = Caller.BeginInvoke(apiname, collection, out result, CallbackMethod, Caller);
+            Caller.BeginInvoke(apiname, collection, out result, CallbackMethod, Caller);
             
             pictureBox1.Visible = true;
         }
@@ -91,7 +91,7 @@ namespace FC_Office_AddIn
             string result;
             var Caller = new HttpPostCaller(HttpManager.HttpPost);
             
-            IAsyncResult cookie = Caller.BeginInvoke(apiname, collection, out result, CallbackMethod, Caller);
+            Caller.BeginInvoke(apiname, collection, out result, CallbackMethod, Caller);
             
             pictureBox1.Visible = true;
         }
@@ -99,15 +99,15 @@ namespace FC_Office_AddIn
         private void CallbackMethod(IAsyncResult ar)
         {
 
-            string result1;
+            string response;
 
             // The HttpPost result arrives here through EndInvoke. The out value passed to
             // BeginInvoke is never filled.
             var caller = (HttpPostCaller)ar.AsyncState;
-            caller.EndInvoke(out result1, ar);
+            caller.EndInvoke(out response, ar);
             // This callback runs on a pool thread, so the grid update is marshalled to the UI
             // thread before any control is touched.
-            BeginInvoke(new SetFormControlsDelegate(SetFormControls), result1);
+            BeginInvoke(new SetFormControlsDelegate(SetFormControls), response);
         }
 
 
@@ -141,7 +141,7 @@ namespace FC_Office_AddIn
             // Clear below removes the rows but keeps the columns and the binding.
             if (dt.Columns.Count == 0)
             {
-                dt.Columns.Add("path"); //01 For Double Click Event
+                dt.Columns.Add("path"); // For Double Click Event
                 dt.Columns.Add("File Name");
                 dt.Columns.Add("Modified Date");
                 dt.Columns.Add("Size");
@@ -176,7 +176,7 @@ namespace FC_Office_AddIn
                 foreach (DataRow dr in ds.Tables[1].Rows)
                 {
                     DataRow row = dt.NewRow();
-                    // 02 filename is displayed under column. 
+                    // filename is displayed under column.
                     row["File Name"] = Convert.ToString(dr["name"]);
                     row["path"] = Convert.ToString(dr["path"]);
                     if (dr.Table.Columns.Contains("size"))
@@ -272,7 +272,6 @@ namespace FC_Office_AddIn
                     if (lockresponse.StartsWith("1"))
                     {
                         string[] lockinfo = lockresponse.Split(':');
-                        var lockaction = lockinfo[0];
                         lockuser = lockinfo[1];
                         lockway = lockinfo[2];
 
@@ -446,7 +445,7 @@ namespace FC_Office_AddIn
                 }
 
                 string iconname = Utility.iconName(rw["File Name"].ToString(), filetype);
-                e.Value = iw.ImageListItem.Images[iconname] as Image;
+                e.Value = iw.ImageListItem.Images[iconname];
 
             }
         }
@@ -468,7 +467,7 @@ namespace FC_Office_AddIn
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnSelect = new System.Windows.Forms.Button();
             this.grdFileList = new System.Windows.Forms.DataGridView();
-            this.imgColum = new System.Windows.Forms.DataGridViewImageColumn();
+            this.imgColumn = new System.Windows.Forms.DataGridViewImageColumn();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.btnHome = new System.Windows.Forms.Button();
             this.btnBack = new System.Windows.Forms.Button();
@@ -507,7 +506,7 @@ namespace FC_Office_AddIn
             this.grdFileList.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.grdFileList.ColumnHeadersVisible = false;
             this.grdFileList.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
-            this.imgColum});
+            this.imgColumn});
             this.grdFileList.Location = new System.Drawing.Point(25, 83);
             this.grdFileList.MultiSelect = false;
             this.grdFileList.Name = "grdFileList";
@@ -523,12 +522,12 @@ namespace FC_Office_AddIn
             this.grdFileList.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.grdFileList_CellDoubleClick);
             this.grdFileList.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.grdFileList_CellFormatting);
             // 
-            // imgColum
+            // imgColumn
             // 
-            this.imgColum.HeaderText = "";
-            this.imgColum.Name = "imgColum";
-            this.imgColum.ReadOnly = true;
-            this.imgColum.Width = 25;
+            this.imgColumn.HeaderText = "";
+            this.imgColumn.Name = "imgColumn";
+            this.imgColumn.ReadOnly = true;
+            this.imgColumn.Width = 25;
             // 
             // pictureBox1
             // 
