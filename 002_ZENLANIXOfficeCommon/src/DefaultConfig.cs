@@ -85,12 +85,12 @@ namespace ZENLANIX.Office.Common
                     localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                 }
 
-                var key32 = localKey.OpenSubKey(@"Software\LordaNix\FileCloud\DefaultCfg");
-                if (key32 != null)
+                var defaultCfgKey = localKey.OpenSubKey(@"Software\LordaNix\FileCloud\DefaultCfg");
+                if (defaultCfgKey != null)
                 {
                     // A non-string value makes this cast throw, and the catch then returns an
                     // empty string.
-                    val = (string)key32.GetValue(key);
+                    val = (string)defaultCfgKey.GetValue(key);
                     val = val == null ? "" : val;
                 }
             }

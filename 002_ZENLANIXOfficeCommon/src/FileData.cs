@@ -73,8 +73,8 @@ namespace ZENLANIX.Office.Common
                             fd.RemotePath = Convert.ToString(r["remotepath"]);
                             fd.AppType = Convert.ToString(r["apptype"]);
                             fd.TimeStamp = Convert.ToDateTime(r["timestamp"]);
-                            string lock1 = Convert.ToString(r["locked"]);
-                            fd.Locked = (lock1 == "1") ? true : false;
+                            string locked = Convert.ToString(r["locked"]);
+                            fd.Locked = (locked == "1") ? true : false;
                         }
                     }
                 }
@@ -93,20 +93,20 @@ namespace ZENLANIX.Office.Common
 
         public void CleanFileRecords(List<string> doNotDeleteList)
         {
-            string orExpression = "";
+            string andExpression = "";
             int index = 0;
             foreach (string path in doNotDeleteList)
             {
-                orExpression = orExpression + string.Format(" and localpath not like @p{0} || '%'", index);
+                andExpression = andExpression + string.Format(" and localpath not like @p{0} || '%'", index);
                 index++;
             }
             string deleteString = "";
-            if (orExpression != "")
+            if (andExpression != "")
             {
                 // Drops the leading " and" (four characters) so the clause starts with a
                 // condition.
-                orExpression = orExpression.Substring(4);
-                deleteString = string.Format("delete from files where {0}", orExpression);
+                andExpression = andExpression.Substring(4);
+                deleteString = string.Format("delete from files where {0}", andExpression);
             }
             else {
                 deleteString = string.Format("delete from files");

@@ -93,12 +93,12 @@ namespace ZENLANIX.Office.Common
                     fmd.CommandText = "select value from keystore where key = @key";
                     fmd.Parameters.Add(new SQLiteParameter("@key", key ?? ""));
                     fmd.CommandType = System.Data.CommandType.Text;
-                    var scalaResult = fmd.ExecuteScalar();
-                    if (scalaResult != null)
+                    var scalarResult = fmd.ExecuteScalar();
+                    if (scalarResult != null)
                     {
                         // The cast throws if the stored value is not text, and the catch then
                         // returns null.
-                        return (string)scalaResult;
+                        return (string)scalarResult;
                     }
 
                 }

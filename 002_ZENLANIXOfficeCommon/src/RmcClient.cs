@@ -142,8 +142,8 @@ namespace ZENLANIX.Office.Common
             else if (pluginName.ToLower().Contains("office"))
             {
                 Utility.DeleteSettings();
-                bool bfailReason = true;
-                Utility.DeleteTempFolder(ref bfailReason);
+                bool done = true;
+                Utility.DeleteTempFolder(ref done);
 
             }
         }
