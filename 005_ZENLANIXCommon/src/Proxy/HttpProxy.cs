@@ -56,16 +56,16 @@ namespace ZENLANIX.Common.Proxy
 
             CookieCollection cookieColln = new CookieCollection();
             List<String> cookiesListString = new List<string>();
-            String[] spl1 = cookie.Split(',');
-            foreach (String onePartCookieString in spl1)
+            String[] headerParts = cookie.Split(',');
+            foreach (String onePartCookieString in headerParts)
             {
                 // split each by ;
-                String[] spl2 = onePartCookieString.Split(';');
-                foreach (String oneSpl in spl2)
+                String[] cookieAttributes = onePartCookieString.Split(';');
+                foreach (String cookieAttribute in cookieAttributes)
                 {
-                    if (oneSpl.StartsWith("tonido"))
+                    if (cookieAttribute.StartsWith("tonido"))
                     {
-                        cookiesListString.Add(oneSpl);
+                        cookiesListString.Add(cookieAttribute);
                     }
                 }
             }
@@ -173,8 +173,8 @@ namespace ZENLANIX.Common.Proxy
                     else
                     {
                         // use the passed cookiestring lse the static cookie string
-                        String cookieString1 = (Utility.IsEmpty(cookiestring) ? cookieString(TonidoCookieCollection) : cookiestring);
-                        webClient.Headers.Add("Cookie", cookieString1);
+                        String requestCookies = (Utility.IsEmpty(cookiestring) ? cookieString(TonidoCookieCollection) : cookiestring);
+                        webClient.Headers.Add("Cookie", requestCookies);
                         var responsedata = webClient.UploadValues(uri, "POST", postData);
                         response = (new UTF8Encoding()).GetString(responsedata);
                     }
@@ -247,8 +247,8 @@ namespace ZENLANIX.Common.Proxy
                     else
                     {
                         // use the passed cookiestring lse the static cookie string
-                        String cookieString1 = (Utility.IsEmpty(cookiestring) ? cookieString(TonidoCookieCollection) : cookiestring);
-                        wb.Headers.Add("Cookie", cookieString1);
+                        String requestCookies = (Utility.IsEmpty(cookiestring) ? cookieString(TonidoCookieCollection) : cookiestring);
+                        wb.Headers.Add("Cookie", requestCookies);
                         byte[] responsedata = await wb.UploadValuesTaskAsync(uri, "POST", postData);
                         result = (new UTF8Encoding()).GetString(responsedata);
                     }
@@ -265,19 +265,19 @@ namespace ZENLANIX.Common.Proxy
             }
             catch (Exception exception)
             {
-                String response1 = "";
+                String failureResponse = "";
                 // nature of commands that might fail on login failure over this api.
                 if (url.Contains("loginguest") || (url.Contains("lock")))
                 {
-                    response1 = "<commands><command>";
-                    response1 += "<type>operation</type>";
-                    response1 += "<result>0</result>";
-                    response1 += "<message>" + exception.Message + "</message>";
-                    response1 += "</command></commands>";
+                    failureResponse = "<commands><command>";
+                    failureResponse += "<type>operation</type>";
+                    failureResponse += "<result>0</result>";
+                    failureResponse += "<message>" + exception.Message + "</message>";
+                    failureResponse += "</command></commands>";
                 }
                 Logger.LogError(LogCode.HttpCall_Failed, String.Format("HttpProxy: Exception {0}", exception.Message));
 
-                return response1;
+                return failureResponse;
             }
 
         }
