@@ -151,11 +151,11 @@ namespace ZENLANIX.Common.Business {
                     StringBuilder sb = new StringBuilder();
                     sb.Append("KEY_PART_PLACEHOLDER");
 
-                    StringBuilder sb1 = new StringBuilder();
-                    sb1.Append(clientId);
-                    sb1.Append(sb.ToString());
-                    sb1.Append(seed);
-                    DataStore ds = new DataStore(Utility.XmlToDataSet(StringCipherShared.DecryptStringInterOp(response, sb1.ToString())));
+                    StringBuilder keyBuilder = new StringBuilder();
+                    keyBuilder.Append(clientId);
+                    keyBuilder.Append(sb.ToString());
+                    keyBuilder.Append(seed);
+                    DataStore ds = new DataStore(Utility.XmlToDataSet(StringCipherShared.DecryptStringInterOp(response, keyBuilder.ToString())));
 
                     List<SettingsDriveRecord> settingsRecords = new List<SettingsDriveRecord>();
                     foreach (DataRecord record in ds.getRecords()) {

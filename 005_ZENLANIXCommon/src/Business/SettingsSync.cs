@@ -162,12 +162,12 @@ namespace ZENLANIX.Common.Business {
                     StringBuilder sb = new StringBuilder();
                     sb.Append("KEY_PART_PLACEHOLDER");
 
-                    StringBuilder sb1 = new StringBuilder();
-                    sb1.Append(clientId);
-                    sb1.Append(sb.ToString());
-                    sb1.Append(seed);
+                    StringBuilder keyBuilder = new StringBuilder();
+                    keyBuilder.Append(clientId);
+                    keyBuilder.Append(sb.ToString());
+                    keyBuilder.Append(seed);
 
-                    string decryptedString = StringCipherShared.DecryptStringInterOp(response, sb1.ToString());
+                    string decryptedString = StringCipherShared.DecryptStringInterOp(response, keyBuilder.ToString());
                     Logger.LogDebug(LogCode.XmlResponse, Utility.CleanExConResponse(decryptedString));
                     DataStore ds = new DataStore(Utility.XmlToDataSet(decryptedString));
 

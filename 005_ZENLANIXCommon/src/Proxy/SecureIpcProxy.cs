@@ -19,9 +19,9 @@ namespace ZENLANIX.Common.Proxy
                 webRequest.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
                     (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || uri.IsLoopback; }
                 );
-                var username1 = "<IPC_USERNAME>";
-                var password1 = "<IPC_PASSWORD>";
-                var credentials = username1 + @":" + password1;
+                var username = "<IPC_USERNAME>";
+                var password = "<IPC_PASSWORD>";
+                var credentials = username + @":" + password;
                 credentials = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(credentials));
                 webRequest.Headers["Authorization"] = @"Basic " + credentials;
 
