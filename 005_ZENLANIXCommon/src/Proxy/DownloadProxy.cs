@@ -18,8 +18,6 @@ namespace ZENLANIX.Common.Proxy
 
         public void DownloadFile(string filePath, string fileName, string localPath)
         {
-            CallbackWithMessage callback = new CallbackWithMessage();
-
             // get the file
             string downloadQueryString = Business.Utility.ToQueryString(new NameValueCollection
             {

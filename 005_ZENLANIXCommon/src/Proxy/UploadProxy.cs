@@ -66,7 +66,6 @@ namespace ZENLANIX.Common.Proxy
         public static async Task<CallbackWithMessage> UploadFileAsync(String remotePath, String origSourcefilePath)
         {
             var res = Utility.Normalize(Path.GetFileName(origSourcefilePath));
-            CallbackWithMessage cb = new CallbackWithMessage();
 
             NameValueCollection parameters = new NameValueCollection();
             parameters.Add("appname", "explorer");
@@ -89,9 +88,7 @@ namespace ZENLANIX.Common.Proxy
                 Boolean uploadStatus = true;
                 String uploadStatusMessage = "";
 
-                string sourcefilePath = origSourcefilePath;
-
-                sourceFileStream = new FileStream(sourcefilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                sourceFileStream = new FileStream(origSourcefilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 // Each chunk is held fully in memory, so this size bounds the memory used per
                 // request.
@@ -122,7 +119,7 @@ namespace ZENLANIX.Common.Proxy
                     // sent must match the loop index.
                     sourceFileStream.Read(buffer, 0, buffer.Length);
 
-                    var chunkUploadCb = await chunkUpload(uploadUrl, sourcefilePath, chunkEndFlag, offset, buffer);
+                    var chunkUploadCb = await chunkUpload(uploadUrl, origSourcefilePath, chunkEndFlag, offset, buffer);
                     // The first failed chunk stops the upload; later chunks are never sent.
                     if (!chunkUploadCb.Success)
                     {

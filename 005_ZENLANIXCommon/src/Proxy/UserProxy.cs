@@ -20,18 +20,14 @@ namespace ZENLANIX.Common.Proxy
         /// </summary>
         private static String GetUnifiedOsVersion()
         {
-            String osVer = Environment.OSVersion.Version.Major + "."
+            return Environment.OSVersion.Version.Major + "."
 				+Environment.OSVersion.Version.Minor
 				+" (Build "+Environment.OSVersion.Version.Build+")";
-
-            return osVer;
         }
 
         private static String GetUnifiedOsName()
         {
-            String osName = "Windows " + Environment.OSVersion.Version.Major;
-
-            return osName;
+            return "Windows " + Environment.OSVersion.Version.Major;
         }
 
         /// <summary>
