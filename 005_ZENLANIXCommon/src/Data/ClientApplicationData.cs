@@ -98,7 +98,7 @@ namespace ZENLANIX.Common.Data
                     // empty product name leaves the database directly under AppData\data.
                     string productName = new ClientRegistryData(ClientApplicationType.DriveClient).GetValue("productname");
                     //Drive client db
-                    dbFilePath = Path.Combine(appDataFolder, @productName, "data")+ "\\fcd.sq";
+                    dbFilePath = Path.Combine(appDataFolder, productName, "data")+ "\\fcd.sq";
                 }
 
                 return dbFilePath;

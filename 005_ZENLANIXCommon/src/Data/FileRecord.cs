@@ -135,7 +135,7 @@ namespace ZENLANIX.Common.Data
         /// </summary>
         public bool isRoot()
         {
-            return ((bool)m_record.getAsBoolean("isroot"));
+            return m_record.getAsBoolean("isroot");
         }
 
         public String isShared()
@@ -145,7 +145,7 @@ namespace ZENLANIX.Common.Data
 
         public bool showLockUnLock()
         {
-            return ((bool)m_record.getAsBoolean("showlockunlock"));
+            return m_record.getAsBoolean("showlockunlock");
         }
 
         public String getFavoriteListID()
@@ -155,7 +155,7 @@ namespace ZENLANIX.Common.Data
 
         public bool isLocked()
         {
-            return ((bool)m_record.getAsBoolean("locked"));
+            return m_record.getAsBoolean("locked");
         }
 
         public String LockUserId()
@@ -168,7 +168,7 @@ namespace ZENLANIX.Common.Data
         /// </summary>
         public bool isReadLock()
         {
-            return ((bool)m_record.getAsBoolean("lockreadlock"));
+            return m_record.getAsBoolean("lockreadlock");
         }
 
         public int getItemCount()
