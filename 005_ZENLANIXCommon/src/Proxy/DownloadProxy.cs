@@ -25,9 +25,9 @@ namespace ZENLANIX.Common.Proxy
                 {"filename", Web.HttpUtility.UrlEncode(fileName)},
                 {"disposition", "attachment"}
             });
-            string output = HttpProxy.StaticUrl + "/core/downloadfile" + downloadQueryString;
+            string url = HttpProxy.StaticUrl + "/core/downloadfile" + downloadQueryString;
             WebClient client = new WebClient();
-            Uri uri = new Uri(output);
+            Uri uri = new Uri(url);
             // The stored session cookies are sent so the download runs under the current login.
             client.Headers.Add(HttpRequestHeader.Cookie, HttpProxy.cookieString(HttpProxy.TonidoCookieCollection));
             // These QueryString entries carry the paths to the completion handler, which reads

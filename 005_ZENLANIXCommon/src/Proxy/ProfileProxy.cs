@@ -32,9 +32,9 @@ namespace ZENLANIX.Common.Proxy
 
             try
             {
-                var x = XDocument.Parse(apiResponse);
+                var document = XDocument.Parse(apiResponse);
                 userProfiles =
-                     (from profileElement in x.Root.Elements("profile")
+                     (from profileElement in document.Root.Elements("profile")
                      select new UserProfile
                      {
                          UserId = profileElement.Element("userid").Value,

@@ -502,11 +502,11 @@ namespace ZENLANIX.Common.Proxy
 
         public bool addGroupToShare(string shareId, string groupid, ref string message)
         {
-            NameValueCollection addUsers = new NameValueCollection();
-            addUsers.Add("shareid", shareId);
-            addUsers.Add("groupid", groupid);
+            NameValueCollection addGroup = new NameValueCollection();
+            addGroup.Add("shareid", shareId);
+            addGroup.Add("groupid", groupid);
             string response;
-            HttpProxy.HttpPost(m_ServerUrl + "/core/addgrouptoshare", addUsers, m_CookieString, out response);
+            HttpProxy.HttpPost(m_ServerUrl + "/core/addgrouptoshare", addGroup, m_CookieString, out response);
             DataSet responseSet = Utility.XmlToDataSet(response);
 
             if (!Utility.parseCommand(responseSet, out message))

@@ -65,17 +65,17 @@ namespace ZENLANIX.Common.Proxy
         /// </summary>
         public static async Task<CallbackWithMessage> UploadFileAsync(String remotePath, String origSourcefilePath)
         {
-            var res = Utility.Normalize(Path.GetFileName(origSourcefilePath));
+            var fileName = Utility.Normalize(Path.GetFileName(origSourcefilePath));
 
             NameValueCollection parameters = new NameValueCollection();
             parameters.Add("appname", "explorer");
             parameters.Add("path", remotePath);
             // The file name is escaped because it goes into the query string.
-            parameters.Add("filename", Uri.EscapeUriString(res));
+            parameters.Add("filename", Uri.EscapeUriString(fileName));
 
             //Write the content
-            String relativeUploadUrl = HttpProxy.StaticUrl + "/upload" + Utility.ToQueryString(parameters);
-            return await HttpUpload(relativeUploadUrl, origSourcefilePath);
+            String uploadUrl = HttpProxy.StaticUrl + "/upload" + Utility.ToQueryString(parameters);
+            return await HttpUpload(uploadUrl, origSourcefilePath);
         }
 
         private static async Task<CallbackWithMessage> HttpUpload(string uploadUrl, string origSourcefilePath)

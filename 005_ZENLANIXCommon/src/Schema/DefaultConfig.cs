@@ -130,13 +130,13 @@ namespace ZENLANIX.Common.Schema
                 }
 
 
-                RegistryKey foo = rk.OpenSubKey(@"Software\LordaNix\FileCloud\DefaultCfg");
-                if (foo != null)
+                RegistryKey defaultCfgKey = rk.OpenSubKey(@"Software\LordaNix\FileCloud\DefaultCfg");
+                if (defaultCfgKey != null)
                 {
                     // The value must be stored as a registry string for this cast to succeed.
-                    ret = (string)foo.GetValue(key);
+                    ret = (string)defaultCfgKey.GetValue(key);
                     ret = (ret == null) ? "" : ret;
-                    foo.Close();
+                    defaultCfgKey.Close();
                 }
                 rk.Close();
 
