@@ -71,7 +71,7 @@ namespace ZENLANIX.Common.Proxy
 					// value in place.
 					foreach (DataRow row in responseSet.Tables[0].Rows)
 					{
-						DataTable responsTable = responseSet.Tables[0];
+						DataTable responseTable = responseSet.Tables[0];
 						if (responseSet.Tables[0].Columns.Contains("ispublicsecure"))
 						{
 							IsPublicSecure = row["ispublicsecure"].ToString();
@@ -80,23 +80,23 @@ namespace ZENLANIX.Common.Proxy
 						{
 							shareObj.ShareID = row["shareid"].ToString();
 						}
-						if (responsTable.Columns.Contains("sharename"))
+						if (responseTable.Columns.Contains("sharename"))
 						{
 							shareObj.ShareName = row["sharename"].ToString();
 						}
-						if (responsTable.Columns.Contains("sharedobjname"))
+						if (responseTable.Columns.Contains("sharedobjname"))
 						{
 							shareObj.SharedObjectName = row["sharedobjname"].ToString();
 						}
-						if (responsTable.Columns.Contains("sharelocation"))
+						if (responseTable.Columns.Contains("sharelocation"))
 						{
 							shareObj.ShareLocation = row["sharelocation"].ToString();
 						}
-						if (responsTable.Columns.Contains("shareurl"))
+						if (responseTable.Columns.Contains("shareurl"))
 						{
 							shareObj.ShareURL = row["shareurl"].ToString();
 						}
-						if (responsTable.Columns.Contains("allowpublicaccess"))
+						if (responseTable.Columns.Contains("allowpublicaccess"))
 						{
 							// Flags in this reply are "1" for true. Any other text, including
 							// "true", reads as false.
@@ -104,43 +104,43 @@ namespace ZENLANIX.Common.Proxy
 						}
 						// The date is parsed only when it checks out as a date, so a malformed
 						// value keeps the previous ValidityPeriod instead of throwing.
-						if (responsTable.Columns.Contains("validityperiod") && Utility.IsDateTime(row["validityperiod"].ToString()))
+						if (responseTable.Columns.Contains("validityperiod") && Utility.IsDateTime(row["validityperiod"].ToString()))
 						{
 							shareObj.ValidityPeriod = Convert.ToDateTime(row["validityperiod"].ToString());
 						}
-						if (responsTable.Columns.Contains("sharesizelimit"))
+						if (responseTable.Columns.Contains("sharesizelimit"))
 						{
 							shareObj.ShareSizeLimit = Convert.ToDouble(row["sharesizelimit"].ToString());
 						}
-						if (responsTable.Columns.Contains("hidenotifications"))
+						if (responseTable.Columns.Contains("hidenotifications"))
 						{
 							shareObj.HideNotifications = row["hidenotifications"].ToString() == "1";
 						}
-						if (responsTable.Columns.Contains("createddate") && Utility.IsDateTime(row["createddate"].ToString()))
+						if (responseTable.Columns.Contains("createddate") && Utility.IsDateTime(row["createddate"].ToString()))
 						{
 							shareObj.CreatedOn = Convert.ToDateTime(row["createddate"].ToString());
 						}
-						if (responsTable.Columns.Contains("shareowner"))
+						if (responseTable.Columns.Contains("shareowner"))
 						{
 							shareObj.ShareOwner = row["shareowner"].ToString();
 						}
-						if (responsTable.Columns.Contains("allowpublicupload"))
+						if (responseTable.Columns.Contains("allowpublicupload"))
 						{
 							shareObj.AllowPublicUpload = row["allowpublicupload"].ToString() == "1";
 						}
-						if (responsTable.Columns.Contains("allowpublicviewonly"))
+						if (responseTable.Columns.Contains("allowpublicviewonly"))
 						{
 							shareObj.AllowPublicViewOnly = row["allowpublicviewonly"].ToString() == "1";
 						}
-						if (responsTable.Columns.Contains("allowpublicuploadonly"))
+						if (responseTable.Columns.Contains("allowpublicuploadonly"))
 						{
 							shareObj.AllowPublicUploadOnly = row["allowpublicuploadonly"].ToString() == "1";
 						}
-						if (responsTable.Columns.Contains("isdir"))
+						if (responseTable.Columns.Contains("isdir"))
 						{
 							shareObj.IsDir = row["isdir"].ToString() == "1";
 						}
-						if (responsTable.Columns.Contains("defaultdisallowsharechange"))
+						if (responseTable.Columns.Contains("defaultdisallowsharechange"))
 						{
 							shareObj.DefaultDisallowShareChange = row["defaultdisallowsharechange"].ToString() == "1";
 						}
@@ -203,10 +203,10 @@ namespace ZENLANIX.Common.Proxy
 		    NameValueCollection getparameters = new NameValueCollection();
 		    getparameters.Add("shareid", shareid);
 		    HttpProxy.HttpPost(m_ServerUrl + "/core/getsharepassword", getparameters, m_CookieString, out responseStr);
-		    DataSet dsresponseString = Utility.XmlToDataSet(responseStr);
+		    DataSet responseSet = Utility.XmlToDataSet(responseStr);
 		    string sharepassword = "";
 		    int status = 0;
-		    return Utility.parseCommand(dsresponseString, out sharepassword, out status) ? sharepassword : "";
+		    return Utility.parseCommand(responseSet, out sharepassword, out status) ? sharepassword : "";
         }
 
         /// <summary>
@@ -221,10 +221,10 @@ namespace ZENLANIX.Common.Proxy
             HttpProxy.HttpPost(m_ServerUrl + "/core/getuseraccessforshare", getparameters, m_CookieString, out responseStr);
 
             List<ShareUser> userList = new List<ShareUser>();
-            DataSet dsresponseString = Utility.XmlToDataSet(responseStr);
-            if (dsresponseString.Tables.Count > 0)
+            DataSet responseSet = Utility.XmlToDataSet(responseStr);
+            if (responseSet.Tables.Count > 0)
             {
-                foreach (DataTable user in dsresponseString.Tables)
+                foreach (DataTable user in responseSet.Tables)
                 {
                     if (user.TableName == "user")
                     {
@@ -280,11 +280,11 @@ namespace ZENLANIX.Common.Proxy
 		    NameValueCollection getparameters = new NameValueCollection();
 		    getparameters.Add("shareid", shareid);
 		    HttpProxy.HttpPost(m_ServerUrl + "/core/getgroupaccessforshare", getparameters, m_CookieString, out responseStr);
-		    DataSet dsresponseString = Utility.XmlToDataSet(responseStr);
+		    DataSet responseSet = Utility.XmlToDataSet(responseStr);
             List<ShareGroup> groupList = new List<ShareGroup>();
-            if (dsresponseString.Tables.Count > 0)
+            if (responseSet.Tables.Count > 0)
             {
-                foreach (DataTable group in dsresponseString.Tables)
+                foreach (DataTable group in responseSet.Tables)
                 {
                     if (group.TableName == "group")
                     {
@@ -380,8 +380,8 @@ namespace ZENLANIX.Common.Proxy
 		    deleteShare.Add("shareid", shareid);
 		    string responseStr;
 		    HttpProxy.HttpPost(m_ServerUrl + "/core/deleteshare", deleteShare, m_CookieString, out responseStr);
-		    DataSet dsresponseString = Utility.XmlToDataSet(responseStr);
-		    if (!Utility.parseCommand(dsresponseString, out message))
+		    DataSet responseSet = Utility.XmlToDataSet(responseStr);
+		    if (!Utility.parseCommand(responseSet, out message))
 		    {
 		        return false;
 		    }
@@ -437,12 +437,12 @@ namespace ZENLANIX.Common.Proxy
             NameValueCollection getParameters = new NameValueCollection();
             string response;
             HttpProxy.HttpPost(m_ServerUrl + "/core/getsystemstatus", getParameters, m_CookieString, out response);
-            DataSet dsresponseString = Utility.XmlToDataSet(response);
-            if (dsresponseString.Tables.Count > 0 && dsresponseString.Tables[0].Rows.Count > 0)
+            DataSet responseSet = Utility.XmlToDataSet(response);
+            if (responseSet.Tables.Count > 0 && responseSet.Tables[0].Rows.Count > 0)
             {
-                foreach (DataRow row in dsresponseString.Tables[0].Rows)
+                foreach (DataRow row in responseSet.Tables[0].Rows)
                 {
-                    if (dsresponseString.Tables[0].Columns.Contains("appversion"))
+                    if (responseSet.Tables[0].Columns.Contains("appversion"))
                     {
                         string appversion = row["appversion"].ToString();
                         string[] versionNumber = appversion.Split('.');
@@ -650,7 +650,7 @@ namespace ZENLANIX.Common.Proxy
                 {
                     foreach (DataRow row in responseSet.Tables[0].Rows)
                     {
-                        DataTable responsTable = responseSet.Tables[0];
+                        DataTable responseTable = responseSet.Tables[0];
                         if (responseSet.Tables[0].Columns.Contains("ispublicsecure"))
                         {
                             IsPublicSecure = row["ispublicsecure"].ToString();
@@ -659,65 +659,65 @@ namespace ZENLANIX.Common.Proxy
                         {
                             shareObj.ShareID = row["shareid"].ToString();
                         }
-                        if (responsTable.Columns.Contains("sharename"))
+                        if (responseTable.Columns.Contains("sharename"))
                         {
                             shareObj.ShareName = row["sharename"].ToString();
                         }
-                        if (responsTable.Columns.Contains("sharedobjname"))
+                        if (responseTable.Columns.Contains("sharedobjname"))
                         {
                             shareObj.SharedObjectName = row["sharedobjname"].ToString();
                         }
-                        if (responsTable.Columns.Contains("sharelocation"))
+                        if (responseTable.Columns.Contains("sharelocation"))
                         {
                             shareObj.ShareLocation = row["sharelocation"].ToString();
                         }
-                        if (responsTable.Columns.Contains("shareurl"))
+                        if (responseTable.Columns.Contains("shareurl"))
                         {
                             shareObj.ShareURL = row["shareurl"].ToString();
                         }
-                        if (responsTable.Columns.Contains("allowpublicaccess"))
+                        if (responseTable.Columns.Contains("allowpublicaccess"))
                         {
                             shareObj.AllowPublicAccess = row["allowpublicaccess"].ToString() == "1";
                         }
-                        if (responsTable.Columns.Contains("validityperiod")
+                        if (responseTable.Columns.Contains("validityperiod")
                             && Utility.IsDateTime(row["validityperiod"].ToString()))
                         {
                             shareObj.ValidityPeriod = Convert.ToDateTime(row["validityperiod"].ToString());
                         }
-                        if (responsTable.Columns.Contains("sharesizelimit"))
+                        if (responseTable.Columns.Contains("sharesizelimit"))
                         {
                             shareObj.ShareSizeLimit = Convert.ToDouble(row["sharesizelimit"].ToString());
                         }
-                        if (responsTable.Columns.Contains("hidenotifications"))
+                        if (responseTable.Columns.Contains("hidenotifications"))
                         {
                             shareObj.HideNotifications = row["hidenotifications"].ToString() == "1";
                         }
-                        if (responsTable.Columns.Contains("createddate")
+                        if (responseTable.Columns.Contains("createddate")
                             && Utility.IsDateTime(row["createddate"].ToString()))
                         {
                             shareObj.CreatedOn = Convert.ToDateTime(row["createddate"].ToString());
                         }
-                        if (responsTable.Columns.Contains("shareowner"))
+                        if (responseTable.Columns.Contains("shareowner"))
                         {
                             shareObj.ShareOwner = row["shareowner"].ToString();
                         }
-                        if (responsTable.Columns.Contains("allowpublicupload"))
+                        if (responseTable.Columns.Contains("allowpublicupload"))
                         {
                             shareObj.AllowPublicUpload = row["allowpublicupload"].ToString() == "1";
                         }
-                        if (responsTable.Columns.Contains("allowpublicviewonly"))
+                        if (responseTable.Columns.Contains("allowpublicviewonly"))
                         {
                             shareObj.AllowPublicViewOnly = row["allowpublicviewonly"].ToString() == "1";
                         }
-                        if (responsTable.Columns.Contains("allowpublicuploadonly"))
+                        if (responseTable.Columns.Contains("allowpublicuploadonly"))
                         {
                             shareObj.AllowPublicUploadOnly = row["allowpublicuploadonly"].ToString() == "1";
                         }
-                        if (responsTable.Columns.Contains("isdir"))
+                        if (responseTable.Columns.Contains("isdir"))
                         {
                             shareObj.IsDir = row["isdir"].ToString() == "1";
                         }
-                        if (responsTable.Columns.Contains("defaultdisallowsharechange"))
+                        if (responseTable.Columns.Contains("defaultdisallowsharechange"))
                         {
                             shareObj.DefaultDisallowShareChange = row["defaultdisallowsharechange"].ToString() == "1";
                         }
