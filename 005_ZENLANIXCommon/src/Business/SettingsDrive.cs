@@ -58,7 +58,7 @@ namespace ZENLANIX.Common.Business {
             m_setting.RmcSetting.RmcClientApiLevel = "5";
             m_setting.RmcSetting.RmcClientAppVersion = "18.1.0.605";
             m_setting.RmcSetting.RmcClientTeamFolderDisplayName = System.Web.HttpUtility.UrlDecode(setting.GetTeamFolderDisplayName());
-            m_setting.RmcSetting.RmcClientTeamFolderUserName = System.Web.HttpUtility.UrlDecode(setting.GetTeamFoldeUsername());
+            m_setting.RmcSetting.RmcClientTeamFolderUserName = System.Web.HttpUtility.UrlDecode(setting.GetTeamFolderUsername());
             m_setting.RmcSetting.RmcClientNetworkFolderDisplayName = System.Web.HttpUtility.UrlDecode(setting.GetNetworkfolderDisplayName());
             m_setting.RmcSetting.RmcClientCustomName = setting.GetCustomName();
             m_setting.RmcSetting.RmcClientCustomLogoPath = GetCustomLogoPath();

@@ -66,7 +66,7 @@ namespace ZENLANIX.Common.Business {
                 m_setting.RmcSetting.RmcClientAppVersion = "18.1.0.379";
 
                 m_setting.RmcSetting.RmcClientTeamFolderDisplayName = System.Web.HttpUtility.UrlDecode(record.GetTeamFolderDisplayName());
-                m_setting.RmcSetting.RmcClientTeamFolderUserName = System.Web.HttpUtility.UrlDecode(record.GetTeamFoldeUsername());
+                m_setting.RmcSetting.RmcClientTeamFolderUserName = System.Web.HttpUtility.UrlDecode(record.GetTeamFolderUsername());
                 m_setting.RmcSetting.RmcClientNetworkFolderDisplayName = System.Web.HttpUtility.UrlDecode(record.GetNetworkfolderDisplayName());
                 m_setting.RmcSetting.RmcClientCustomName = record.GetCustomName();
                 m_setting.RmcSetting.RmcClientCustomLogoPath = GetCustomLogoPath();

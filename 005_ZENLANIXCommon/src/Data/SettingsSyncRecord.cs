@@ -25,7 +25,7 @@ namespace ZENLANIX.Common.Data
             return m_record.getAsString("teamfolderdisplayname");
         }
 
-        public String GetTeamFoldeUsername()
+        public String GetTeamFolderUsername()
         {
             return m_record.getAsString("teamfolderusername");
         }
