@@ -52,7 +52,7 @@ namespace Server.Tests
             string cookie = await Login("alice", "secret");
             Assert.Equal(3, cookie.Split(';').Length);
             string reply;
-            SecureIpcProxy.SecureIpcPost(m_Server.Url, out reply);
+            SecureIpcProxy.SecureIpcGet(m_Server.Url, out reply);
             Assert.Equal(SecurityProtocolType.Tls12, ServicePointManager.SecurityProtocol);
             AuthRecord auth = (await UserProxy.GetAuthenticationInfoAsync()).Records[0];
             Assert.Equal(1, auth.Authenticated());

@@ -115,9 +115,9 @@ namespace ZENLANIX.Common.Business {
             string response=string.Empty;
 
             if (this.ReadRegistry("uimode") == "el") {
-                SecureIpcProxy.SecureIpcPost(string.Format("https://127.0.0.1:{0}/{1}", port, urloperation), out response);
+                SecureIpcProxy.SecureIpcGet(string.Format("https://127.0.0.1:{0}/{1}", port, urloperation), out response);
             } else {
-                IpcProxy.IpcPost(string.Format("http://127.0.0.1:{0}/{1}", port, urloperation), out response);
+                IpcProxy.IpcGet(string.Format("http://127.0.0.1:{0}/{1}", port, urloperation), out response);
             }
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(response);
@@ -141,9 +141,9 @@ namespace ZENLANIX.Common.Business {
                     : string.Format("http://127.0.0.1:{0}/{1}?seed={2}", port, "excon", seed);
 
                 if (uiMode == "el") {
-                    SecureIpcProxy.SecureIpcPost(url, out response);
+                    SecureIpcProxy.SecureIpcGet(url, out response);
                 } else {
-                    IpcProxy.IpcPost(url, out response);
+                    IpcProxy.IpcGet(url, out response);
                 }
 
                 string clientId = ReadDb("RMC_CLIENT_ID");

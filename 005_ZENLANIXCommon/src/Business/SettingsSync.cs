@@ -122,7 +122,7 @@ namespace ZENLANIX.Common.Business {
             string response = string.Empty;
 
             this.ReadRegistry("uimode");
-            IpcProxy.IpcPost(string.Format("http://127.0.0.1:{0}/{1}", port, urloperation), out response);
+            IpcProxy.IpcGet(string.Format("http://127.0.0.1:{0}/{1}", port, urloperation), out response);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(response);
             DataStore resultds = new DataStore(Utility.XmlToDataSet(response));
@@ -149,7 +149,7 @@ namespace ZENLANIX.Common.Business {
                 string seed = new Random().Next(101, 9999).ToString();
                 string response = string.Empty;
                 this.ReadRegistry("uimode");
-                IpcProxy.IpcPost(string.Format("http://127.0.0.1:{0}/{1}?seed={2}", port, "excon", seed), out response);
+                IpcProxy.IpcGet(string.Format("http://127.0.0.1:{0}/{1}?seed={2}", port, "excon", seed), out response);
                 
                 string clientId = ReadDb("RMC_CLIENT_ID");
 

@@ -7,7 +7,7 @@ namespace ZENLANIX.Common.Proxy
 {
     public class IpcProxy
     {
-        public static bool IpcPost(String url, out string result)
+        public static bool IpcGet(String url, out string result)
         {
             
             try
@@ -22,7 +22,7 @@ namespace ZENLANIX.Common.Proxy
             }
             catch (Exception e)
             {
-                Logger.LogError(LogCode.Exception, String.Format("IpcPost call to url {0} failed with message {1}", url, e.Message));
+                Logger.LogError(LogCode.Exception, String.Format("IpcGet call to url {0} failed with message {1}", url, e.Message));
                 result = String.Empty;
                 return false;
             }

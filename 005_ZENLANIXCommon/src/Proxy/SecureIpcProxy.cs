@@ -8,7 +8,7 @@ namespace ZENLANIX.Common.Proxy
 {
     public class SecureIpcProxy
     {
-        public static bool SecureIpcPost(String url, out string result)
+        public static bool SecureIpcGet(String url, out string result)
         {
             try
             {
@@ -35,7 +35,7 @@ namespace ZENLANIX.Common.Proxy
             }
             catch (Exception e)
             {
-                Logger.LogError(LogCode.Exception, String.Format("SecureIpcPost call to url {0} failed with message {1}", url, e.Message));
+                Logger.LogError(LogCode.Exception, String.Format("SecureIpcGet call to url {0} failed with message {1}", url, e.Message));
                 result = String.Empty;
                 return false;
             }
