@@ -29,8 +29,8 @@ namespace FC_OfficeHelper_AddIn
         DropDownDialog addGroupWidget = new DropDownDialog();
 
         /// <summary>
-        /// Null until setSharDetail runs. Every handler except the permissions combo reads ShareID
-        /// or ShareLocation from it, so setSharDetail must be called before the dialog is shown.
+        /// Null until setShareDetail runs. Every handler except the permissions combo reads ShareID
+        /// or ShareLocation from it, so setShareDetail must be called before the dialog is shown.
         /// </summary>
         ShareDetail m_shareObj;
         /// <summary>
@@ -155,7 +155,7 @@ namespace FC_OfficeHelper_AddIn
             this.Text = Translate.GetString("advancedshareoptions");
             this.Icon = Resource1.talterex;
             // These values must stay in step with the switch in
-            // cmbFileFolderPermissions_SelectedIndexChanged and the flag mapping in setSharDetail.
+            // cmbFileFolderPermissions_SelectedIndexChanged and the flag mapping in setShareDetail.
             if (cmbFileFolderPermissions.Items.Count == 0)
             {
                 var dataSource = new[]
@@ -213,7 +213,7 @@ namespace FC_OfficeHelper_AddIn
         }
 
         /// <summary>
-        /// Reloads the share by its location and passes it through setSharDetail, so every control
+        /// Reloads the share by its location and passes it through setShareDetail, so every control
         /// ends up showing the server's state. The add-in module is then messaged.
         /// </summary>
         private void refreshView()
@@ -223,7 +223,7 @@ namespace FC_OfficeHelper_AddIn
             string message = "";
 
             proxy.quickShare(m_shareObj.ShareLocation, ref output, ref message);
-            this.setSharDetail(output);
+            this.setShareDetail(output);
             Library.Helper.CurrentModule.SendMessage(30005);
         }
 
@@ -231,7 +231,7 @@ namespace FC_OfficeHelper_AddIn
         /// Setting share status
         /// </summary>
         /// <param name="share"></param>
-        public void setSharDetail(ShareDetail share)
+        public void setShareDetail(ShareDetail share)
         {
             // The access and permission handlers would call the server on every programmatic
             // change below, so they are detached here. They must be re-attached at the end, or user
@@ -446,7 +446,7 @@ namespace FC_OfficeHelper_AddIn
                 ShareProxy proxy = new ShareProxy(url, cookiestring);
                 string message = "";
 
-                // Switching to public sends every permission flag false, which setSharDetail shows
+                // Switching to public sends every permission flag false, which setShareDetail shows
                 // as "View + Download".
                 if (!proxy.setAllowPublicAccess(m_shareObj.ShareID, true, false, false, false, ref message))
                 {
@@ -733,7 +733,7 @@ namespace FC_OfficeHelper_AddIn
         /// </summary>
         private void cmbFileFolderPermissions_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // m_shareObj is null before the first setSharDetail, including when setUI binds the
+            // m_shareObj is null before the first setShareDetail, including when setUI binds the
             // combo during construction.
             if (this.m_shareObj != null)
             {
@@ -792,9 +792,9 @@ namespace FC_OfficeHelper_AddIn
             {
                 expiry = datePickerExpires.Value.ToString("yyyy-MM-dd 23:36:00");
             }
-            // updateShare takes whole numbers: a decimal such as the "12.35" setSharDetail shows is
+            // updateShare takes whole numbers: a decimal such as the "12.35" setShareDetail shows is
             // rounded up, so a fractional limit is never sent as 0. A blank box or other text sends
-            // 0, which setSharDetail shows as unlimited.
+            // 0, which setShareDetail shows as unlimited.
             int size = 0;
             if (radLimited.Checked && txtUploadSizeLimit.Text != "")
             {

@@ -65,7 +65,7 @@ namespace FC_OfficeHelper_AddIn
             // The advanced form receives this dialog's stored share. This dialog closes right
             // after showing it, so only one of the two stays open.
             ShareAdvanced obj = new ShareAdvanced();
-            obj.setSharDetail(m_shareDetail);
+            obj.setShareDetail(m_shareDetail);
             obj.Show();
             this.Close();
         }
