@@ -224,7 +224,7 @@ namespace FC_OfficeHelper_AddIn
 
             proxy.quickShare(m_shareObj.ShareLocation, ref output, ref message);
             this.setShareDetail(output);
-            Library.Helper.CurrentModule.SendMessage(30005);
+            Library.Helper.CurrentModule.SendMessage((int)Library.CommonMessageCode.SHAREINFO_REFRESH);
         }
 
         /// <summary>
@@ -851,7 +851,7 @@ namespace FC_OfficeHelper_AddIn
                     Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareObj.ShareLocation), Translate.GetString("fcalerttitle"));
                     this.Hide();
                 }
-                Library.Helper.CurrentModule.SendMessage(30005);
+                Library.Helper.CurrentModule.SendMessage((int)Library.CommonMessageCode.SHAREINFO_REFRESH);
             }
         }
 

@@ -80,14 +80,14 @@ namespace FC_OfficeHelper_AddIn
                 // failure alert.
                 if (!shareProxy.deleteShare(m_shareDetail.ShareID, ref message))
                 {
-                    // Message 30005 is sent on both outcomes, before the alert. On failure the
+                    // SHAREINFO_REFRESH is sent on both outcomes, before the alert. On failure the
                     // dialog stays open so the user can try again.
-                    Library.Helper.CurrentModule.SendMessage(30005);
+                    Library.Helper.CurrentModule.SendMessage((int)Library.CommonMessageCode.SHAREINFO_REFRESH);
                     Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletefailedmessage"), m_shareDetail.ShareLocation, message), Translate.GetString("fcalerttitle"));
                 }
                 else
                 {
-                    Library.Helper.CurrentModule.SendMessage(30005);
+                    Library.Helper.CurrentModule.SendMessage((int)Library.CommonMessageCode.SHAREINFO_REFRESH);
                     Library.Helper.CurrentModule.SendDesktopAlert(string.Format(Translate.GetString("sharedeletesuccessmessage"), m_shareDetail.ShareLocation), Translate.GetString("fcalerttitle"));
                     this.Close();
                 }              

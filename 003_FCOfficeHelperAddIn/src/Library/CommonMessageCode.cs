@@ -3,7 +3,6 @@ namespace FC_OfficeHelper_AddIn.Library
     /// <summary>
     /// Codes the task panes handle. The pane itself takes the start-up chain (2xxxx); FileTaskPane hands
     /// the others on by range: 1xxxx file and lock info, 3xxxx shares, 4xxxx versions, 5xxxx comments.
-    /// The share dialogs send SHAREINFO_REFRESH as the literal 30005.
     /// </summary>
     public enum CommonMessageCode
     {
