@@ -407,8 +407,8 @@ namespace FC_OfficeHelper_AddIn {
                 }
                 else
                 {
-                    string sMessage = Library.FileHandler.Instance.getLocalFilePath();
-                    ZENLANIX.Common.Business.Logger.LogDebug(ZENLANIX.Common.Business.LogCode.OFFICE_ADDIN_NOT_ACTIVATED, string.Format("Add in not activated. File not in sync or drive path {0}", sMessage));
+                    string localPath = Library.FileHandler.Instance.getLocalFilePath();
+                    ZENLANIX.Common.Business.Logger.LogDebug(ZENLANIX.Common.Business.LogCode.OFFICE_ADDIN_NOT_ACTIVATED, string.Format("Add in not activated. File not in sync or drive path {0}", localPath));
                     HideAddin();
                 }
             }

@@ -777,7 +777,7 @@ namespace FC_OfficeHelper_AddIn
         }
 
         /// <summary>
-        /// Sends every Share Options field in one update; display and profile are fixed values.
+        /// Sends every Share Options field in one update; display and maxDownloads are fixed values.
         /// </summary>
         private void btnSave_Click(object sender, EventArgs e)
         {
@@ -804,9 +804,9 @@ namespace FC_OfficeHelper_AddIn
                     size = (int)Math.Ceiling(size_limit);
                 }
             }
-            int profile = 0;
+            int maxDownloads = 0;
             // True means notifications are hidden, the same sense as HideNotifications.
-            bool notifications = radNotificationNo.Checked;
+            bool hideNotifications = radNotificationNo.Checked;
             // An empty password is sent when No is selected or when the box holds only spaces.
             string password = "";
             if (radSetPasswordYes.Checked && txtPassword.Text.Trim() != "")
@@ -817,7 +817,7 @@ namespace FC_OfficeHelper_AddIn
             ShareProxy proxy = new ShareProxy(url, cookiestring);
             string response = "";
 
-            if (!proxy.updateShare(id, name, path, display, expiry, size, profile, notifications, password, ref response))
+            if (!proxy.updateShare(id, name, path, display, expiry, size, maxDownloads, hideNotifications, password, ref response))
             {
                 Library.Helper.CurrentModule.SendDesktopAlert(Translate.GetString(string.Format("Failed to update Share {0}. {1}", name, response)), Translate.GetString("Share Update Failed"));
             }

@@ -240,47 +240,47 @@ namespace FC_OfficeHelper_AddIn.Controls
                     DateTime autoExpire = current.AddHours(1);
                     // The offset is taken at the expiry moment, so a daylight-saving change inside
                     // the window uses the offset in force when the lock expires.
-                    TimeSpan tsForDays = TimeZoneInfo.Local.GetUtcOffset(autoExpire);
+                    TimeSpan utcOffset = TimeZoneInfo.Local.GetUtcOffset(autoExpire);
                     // The expiry is sent as en-US text: day and month names, the time, a GMT
                     // offset, then the year. An offset of +2:00 gives "GMT+2", -5:00 gives
                     // "GMT-5", +0:30 gives "GMT+030", +5:30 gives "GMT+530", -3:30 gives "GMT-330",
                     // and zero gives "GMT" followed by a space.
-                    if (tsForDays.Hours == 0 && tsForDays.Minutes == 0)
+                    if (utcOffset.Hours == 0 && utcOffset.Minutes == 0)
                     {
                         dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT " + autoExpire.Year.ToString();
                     }
                     else
                     {
-                        if (tsForDays.Minutes > 0 && tsForDays.Hours == 0)
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT+0" + tsForDays.Minutes.ToString() + " " + autoExpire.Year.ToString();
-                        else if (tsForDays.Minutes == 0)
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + " " + autoExpire.Year.ToString();
+                        if (utcOffset.Minutes > 0 && utcOffset.Hours == 0)
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT+0" + utcOffset.Minutes.ToString() + " " + autoExpire.Year.ToString();
+                        else if (utcOffset.Minutes == 0)
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (utcOffset.Hours > 0 ? " GMT+" : " GMT") + utcOffset.Hours.ToString() + " " + autoExpire.Year.ToString();
                         else
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + Math.Abs(tsForDays.Minutes).ToString() + " " + autoExpire.Year.ToString();
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (utcOffset.Hours > 0 ? " GMT+" : " GMT") + utcOffset.Hours.ToString() + Math.Abs(utcOffset.Minutes).ToString() + " " + autoExpire.Year.ToString();
                     }
                 }
                 else
                 {
                     // The configured value is added as hours, parsed with the current culture, so
                     // "2" gives two hours and "0.5" gives thirty minutes.
-                    double autoUnlockMins = System.Convert.ToDouble(autoUnlockDuration);
+                    double autoUnlockHours = System.Convert.ToDouble(autoUnlockDuration);
                     ZENLANIX.Common.Business.Logger.LogDebug("Auto unlock timer duration: " + autoUnlockDuration + " hour(s)");
                     DateTime current = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-                    DateTime autoExpire = current.AddHours(autoUnlockMins);
-                    TimeSpan tsForDays = TimeZoneInfo.Local.GetUtcOffset(autoExpire);
+                    DateTime autoExpire = current.AddHours(autoUnlockHours);
+                    TimeSpan utcOffset = TimeZoneInfo.Local.GetUtcOffset(autoExpire);
                     // Same offset text rules as the default branch above.
-                    if (tsForDays.Hours == 0 && tsForDays.Minutes == 0)
+                    if (utcOffset.Hours == 0 && utcOffset.Minutes == 0)
                     {
                         dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT " + autoExpire.Year.ToString();
                     }
                     else
                     {
-                        if (tsForDays.Minutes > 0 && tsForDays.Hours == 0)
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT+0" + tsForDays.Minutes.ToString() + " " + autoExpire.Year.ToString();
-                        else if (tsForDays.Minutes == 0)
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + " " + autoExpire.Year.ToString();
+                        if (utcOffset.Minutes > 0 && utcOffset.Hours == 0)
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + " GMT+0" + utcOffset.Minutes.ToString() + " " + autoExpire.Year.ToString();
+                        else if (utcOffset.Minutes == 0)
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (utcOffset.Hours > 0 ? " GMT+" : " GMT") + utcOffset.Hours.ToString() + " " + autoExpire.Year.ToString();
                         else
-                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (tsForDays.Hours > 0 ? " GMT+" : " GMT") + tsForDays.Hours.ToString() + Math.Abs(tsForDays.Minutes).ToString() + " " + autoExpire.Year.ToString();
+                            dateTimeToExpire = autoExpire.ToString("ddd MMM dd HH:mm:ss", cultureInfo) + (utcOffset.Hours > 0 ? " GMT+" : " GMT") + utcOffset.Hours.ToString() + Math.Abs(utcOffset.Minutes).ToString() + " " + autoExpire.Year.ToString();
                     }
                 }
                 ZENLANIX.Common.Business.Logger.LogDebug("Expiration on Lock set to: " + dateTimeToExpire);

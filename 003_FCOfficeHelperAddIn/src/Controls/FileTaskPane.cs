@@ -567,7 +567,7 @@ namespace FC_OfficeHelper_AddIn.Controls
 
         private void DisplayShareInfo(MessageItem item)
         {
-            String serverPath = "";
+            String shareInfoText = "";
 
             m_lblManageShareLink.Text = Translator.Translate.GetString("manage");
             m_lblManageShareLink.Visible = true;
@@ -593,17 +593,17 @@ namespace FC_OfficeHelper_AddIn.Controls
                 if (allowpublicaccess)
                 {
                     pbIcon.Image = Properties.Resource1.sharepublic16;
-                    serverPath = String.Format(Translator.Translate.GetString("publicshareinfo"), Translator.Translate.GetString("you"),
+                    shareInfoText = String.Format(Translator.Translate.GetString("publicshareinfo"), Translator.Translate.GetString("you"),
                     createdOn.ToString("MMM d, yyyy hh:mm tt"));
                 }
                 else
                 {
                     pbIcon.Image = Properties.Resource1.share16;
-                    serverPath = String.Format(Translator.Translate.GetString("privateshareinfo"), Translator.Translate.GetString("you"),
+                    shareInfoText = String.Format(Translator.Translate.GetString("privateshareinfo"), Translator.Translate.GetString("you"),
                    createdOn.ToString("MMM d, yyyy hh:mm tt"));
                 }
 
-                m_lblOwnerShareInfo.Text = serverPath;
+                m_lblOwnerShareInfo.Text = shareInfoText;
             }
             else
             {
