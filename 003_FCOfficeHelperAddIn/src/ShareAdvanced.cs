@@ -556,7 +556,7 @@ namespace FC_OfficeHelper_AddIn
                 bool value = (bool)dgUser[2, e.RowIndex].EditedFormattedValue;
                 // EditedFormattedValue is the box's state after this click, before the edit is
                 // committed. Value would still hold the previous state.
-                status = proxy.setUserAccessForShare(m_shareObj.ShareID, guest, "download", (bool)dgUser[2, e.RowIndex].EditedFormattedValue, ref message);
+                status = proxy.setUserAccessForShare(m_shareObj.ShareID, guest, "download", value, ref message);
             }
             else if (e.ColumnIndex == 3)
             {
@@ -643,7 +643,7 @@ namespace FC_OfficeHelper_AddIn
             {
                 //download
                 bool value = (bool)dgGroup[3, e.RowIndex].EditedFormattedValue;
-                status = proxy.setGroupAccessForShare(m_shareObj.ShareID, groupid, "download", (bool)dgGroup[3, e.RowIndex].EditedFormattedValue, ref message);
+                status = proxy.setGroupAccessForShare(m_shareObj.ShareID, groupid, "download", value, ref message);
             }
             else if (e.ColumnIndex == 4)
             {

@@ -558,7 +558,7 @@ namespace FC_OfficeHelper_AddIn.Controls
         {
             bool islocked = System.Convert.ToBoolean(item.GetParamValue("islocked"));
             bool isreadlock = System.Convert.ToBoolean(item.GetParamValue("isreadlock"));
-            string lockedby = System.Convert.ToString(item.GetParamValue("lockedby"));
+            string lockedby = item.GetParamValue("lockedby");
             string remotepath = Library.FileHandler.Instance.GetRemotePath();
 
 
@@ -656,7 +656,7 @@ namespace FC_OfficeHelper_AddIn.Controls
         {
             bool islocked = System.Convert.ToBoolean(item.GetParamValue("islocked"));
             bool isreadlock = System.Convert.ToBoolean(item.GetParamValue("isreadlock"));
-            string lockedby = System.Convert.ToString(item.GetParamValue("lockedby"));
+            string lockedby = item.GetParamValue("lockedby");
             string tempLockedBy = lockedby;
 
             string currentUser = new ZENLANIX.Common.Business.SettingsManager().GetSettings().Username;

@@ -133,7 +133,7 @@ namespace FC_OfficeHelper_AddIn.Controls
 
             panel.CollapsiblePanelElement.HeaderElement.HeaderTextElement.Padding = new System.Windows.Forms.Padding(0, 0, 0, 0);
             panel.CollapsiblePanelElement.HeaderElement.HeaderTextElement.TextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
-            panel.CollapsiblePanelElement.HeaderElement.HeaderTextElement.Font = new System.Drawing.Font("Segoe UI", 9.0f, ((System.Drawing.FontStyle)(System.Drawing.FontStyle.Bold)));
+            panel.CollapsiblePanelElement.HeaderElement.HeaderTextElement.Font = new System.Drawing.Font("Segoe UI", 9.0f, System.Drawing.FontStyle.Bold);
 
             // Only a positive height is applied, and the width is set to 0 because docking decides
             // it.
@@ -671,7 +671,7 @@ namespace FC_OfficeHelper_AddIn.Controls
 
             CommandBarLabel label1 = new CommandBarLabel();
             label1.Text = "TalteRex";
-            label1.Font = new System.Drawing.Font("Segoe UI", 14.0f, ((System.Drawing.FontStyle)(System.Drawing.FontStyle.Bold)));
+            label1.Font = new System.Drawing.Font("Segoe UI", 14.0f, System.Drawing.FontStyle.Bold);
 
             CommandBarButton btnOpenDoc = new CommandBarButton();
             btnOpenDoc.Image = Properties.Resource1.vsOpenFolder16;
